@@ -1,0 +1,58 @@
+using UnityEngine;
+using UnityEngine.Serialization;
+
+/// <summary>
+/// Hops the object moveDistance to the right along a sine arc that peaks at curveHeight halfway and
+/// ends back at the starting height.
+/// </summary>
+public class CoconutMover : MonoBehaviour
+{
+    public float moveDistance = 2f; // The distance the coconut will move
+    public float moveSpeed = 5f; // The speed at which the coconut will move
+    public float curveHeight = 0.5f; // The height of the curve during movement
+
+    private Vector3 startPosition;
+    private Vector3 targetPosition;
+    private bool shouldMove;
+    private float movementProgress;
+
+    private void Start()
+    {
+        startPosition = transform.position;
+        targetPosition = startPosition;
+    }
+
+    private void Update()
+    {
+        if (shouldMove)
+        {
+            // Progress climbs by moveSpeed/moveDistance per second; with the defaults 5/2 a hop
+            // takes 0.4 s.
+            movementProgress += moveSpeed * Time.deltaTime / moveDistance;
+
+            var t = Mathf.Lerp(startPosition.x, targetPosition.x, movementProgress);
+            var curveOffset = Mathf.Sin(movementProgress * Mathf.PI) * curveHeight;
+
+            var newY = startPosition.y + curveOffset;
+
+            transform.position = new Vector3(t, newY, startPosition.z);
+
+            // The last frame can overshoot progress past 1, leaving the object slightly beyond the
+            // target and a little off its starting height.
+            if (movementProgress >= 1f)
+            {
+                shouldMove = false;
+                movementProgress = 0f;
+            }
+        }
+    }
+
+    public void MoveRight()
+    {
+        // Starts from the current position, so a call during a hop begins a new hop from mid-arc;
+        // progress is not reset, so that hop ends early.
+        startPosition = transform.position;
+        targetPosition = new Vector3(transform.position.x + moveDistance, transform.position.y, transform.position.z);
+        shouldMove = true;
+    }
+}

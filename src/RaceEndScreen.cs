@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using EduUtils.Interface;
+using EduUtils.Visual;
+using UnityEngine;
+
+[System.Serializable]
+public class ArrowCharacters
+{
+    public int characterIndex;
+    public int score;
+}
+
+/// <summary>
+/// Fills the podium ranks from highest score down.
+/// </summary>
+public class RaceEndScreen : MonoBehaviour
+{
+    public SpriteRenderer overlay;
+    public Transform content;
+
+    public ArrowCharacters[] characters = new ArrowCharacters[3];
+
+    private List<int> charactersOrder = new List<int>();
+
+    private bool playerWon;
+
+    private MainGameScript gameMain;
+
+    public ObjectSequence[] ranks;
+
+    private int rankPos = 0;
+
+    public void ShowStage()
+    {
+        for (int i = 0; i < characters.Length; i++)
+        {
+            charactersOrder.Add(i);
+        }
+
+        for (int i = 0; i < characters.Length; i++)
+        {
+            // Each pass scans one fewer entry because the last winner was removed, for example 3,
+            // 2, then 1.
+            PutCharacterOnStage(characters.Length - i);
+        }
+
+        gameObject.SetActive(true);
+    }
+
+    private void PutCharacterOnStage(int lenght)
+    {
+        var ci = 0;
+        var score = 0;
+        var pos = 0;
+        for (int i = 0; i < lenght; i++)
+        {
+            // Strict > with a start of 0 means ties keep the earlier entry, and all-zero entries
+            // fall back to ci 0 and pos 0.
+            if (characters[charactersOrder[i]].score > score)
+            {
+                score = characters[charactersOrder[i]].score;
+                ci = characters[charactersOrder[i]].characterIndex;
+                pos = i;
+            }
+        }
+        
+        ranks[rankPos].setCurrentChildIndex(ci);
+        rankPos++;
+        charactersOrder.RemoveAt(pos);
+    }
+}
