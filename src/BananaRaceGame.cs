@@ -9,7 +9,6 @@ using EduUtils.Interface;
 using Random = UnityEngine.Random;
 using EduUtils.Common;
 using EduUtils.Characters;
-using EduSoft;
 
 /// <summary>
 /// One round per question: a word is played, flags with words rise, and the round ends when no

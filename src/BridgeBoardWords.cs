@@ -5,6 +5,7 @@ using EduUtils.GameUtil;
 using EduUtils.Interface;
 using EduUtils.Sound;
 using EduUtils.Visual;
+using GameUtil = EduUtils.GameUtil;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -3,7 +3,6 @@ using EduUtils.Visual;
 using DG.Tweening;
 using UnityEngine;
 using EduUtils.Characters;
-using EduSoft;
 using UnityEngine.Events;
 using System.Collections;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using DefaultNamespace;
 using DG.Tweening;
 using EduUtils.Events;
 using UnityEngine;

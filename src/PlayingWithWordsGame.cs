@@ -1,10 +1,7 @@
-using IxreTor.Json;
-using EduUtils.Data.Model;
 using EduUtils.Events;
 using EduUtils.GameUtil;
 using EduUtils.Interface;
 using EduUtils.Interface.DRM;
-using EduUtils.Logic;
 using EduUtils.Sound;
 using EduUtils.Visual;
 using System;

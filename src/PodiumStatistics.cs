@@ -1,4 +1,3 @@
-using EduUtils.Interface.Helper_scripts;
 using UnityEngine;
 
 public class PodiumStatistics : MonoBehaviour

@@ -9,7 +9,6 @@ using EduUtils.Sound;
 using EduUtils.Visual;
 using EduUtils.GameUtil;
 using EduUtils.Events;
-using EduUtils.System;
 
 /// <summary>
 /// Plays a sentence and the child taps the punctuation sign it ends with; a right answer plays the

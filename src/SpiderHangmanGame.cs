@@ -1,16 +1,12 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using AssemblyCSharp;
 using DG.Tweening;
-using IxreTor.Json;
 using EduUtils.Common;
-using EduUtils.Data.Model;
 using EduUtils.Events;
 using EduUtils.GameUtil;
 using EduUtils.Interface;
 using EduUtils.Interface.DRM;
-using EduUtils.Logic;
 using EduUtils.Sound;
 using EduUtils.Visual;
 using UnityEngine;

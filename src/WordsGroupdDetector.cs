@@ -6,6 +6,7 @@ using EduUtils.Interface;
 using EduUtils.Sound;
 using EduUtils.Visual;
 using EduUtils.Visual.FadeScreen;
+using GameUtil = EduUtils.GameUtil;
 using System;
 using System.Collections;
 using System.Collections.Generic;

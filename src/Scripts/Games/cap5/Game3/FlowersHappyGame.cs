@@ -1,5 +1,4 @@
 using DG.Tweening;
-using EduSoft.Json;
 using EduUtils.Common;
 using EduUtils.Events;
 using EduUtils.GameUtil;
