@@ -13,12 +13,17 @@ public class WindowsUUIDProvider : IDProviderBase
 { 
     private static readonly string PrincipalRegistryKey = "HKEY_LOCAL_MACHINE\\SOFTWARE\\Microsoft\\{5ba7d11e-08fb-450c-8af8-8efac04d19bc}";
     private static readonly string FallbackRegistryKey = "HKEY_CURRENT_USER\\Software\\Microsoft\\{5ba7d11e-08fb-450c-8af8-8efac04d19bc}";
-    private static readonly string MachineGuidKey = "HKEY_LOCAL_MACHINE\\SOFTWARE\\Microsoft\\Cryptography\\MachineGuid";
+    private static readonly string MachineGuidKey = "HKEY_LOCAL_MACHINE\\SOFTWARE\\Microsoft\\Cryptography";
  
 
     public override void RequestID()
     {
-        GetKey(PrincipalRegistryKey);
+        // An empty result means WriteKey has already handed a new ID to the listeners.
+        string id = GetKey(PrincipalRegistryKey);
+        if (id != "")
+        {
+            DispatchIDRecived(id);
+        }
     }
 
     /// <summary>
@@ -34,9 +39,7 @@ public class WindowsUUIDProvider : IDProviderBase
                 Debug.Log(requestKey + " is null");
                 if (requestKey == PrincipalRegistryKey)
                 {
-                    // The value of this recursive call is discarded, and execution carries on to
-                    // the access check for the main key.
-                    GetKey(FallbackRegistryKey);
+                    return GetKey(FallbackRegistryKey);
                 }
                 else
                 {
@@ -97,10 +100,11 @@ public class WindowsUUIDProvider : IDProviderBase
         try
         {
             string machineGuid = machineGuidKey.GetValue("MachineGuid").ToString();
-            string encryptedID = EncryptUsingMachineGuid(Guid.NewGuid().ToString(), machineGuid);
+            string id = Guid.NewGuid().ToString();
+            string encryptedID = EncryptUsingMachineGuid(id, machineGuid);
             Microsoft.Win32.Registry.SetValue(requestKey, "ID", encryptedID);
-            // Listeners receive the encrypted ID, not the plain one.
-            DispatchIDRecived(encryptedID);
+            // Listeners receive the plain ID, as GetKey returns it for a stored key.
+            DispatchIDRecived(id);
             return true;
         }
         catch (Exception e)
@@ -205,6 +209,8 @@ public class WindowsUUIDProvider : IDProviderBase
     /// </summary>
     private static Microsoft.Win32.RegistryKey GetRegistryKey(Microsoft.Win32.RegistryHive hive, string registryKey, bool writable)
     {
+        // OpenSubKey takes the path below the hive, without the hive name.
+        registryKey = registryKey.Substring(registryKey.IndexOf('\\') + 1);
         switch (hive)
         {
             case Microsoft.Win32.RegistryHive.CurrentUser:
@@ -216,14 +222,15 @@ public class WindowsUUIDProvider : IDProviderBase
     }
 
     /// <summary>
-    /// Writes, reads back and deletes a test value under CurrentUser; any exception counts as no
-    /// access.
+    /// Writes, reads back and deletes a test value under the hive the path names; any exception
+    /// counts as no access.
     /// </summary>
     private static bool HasAccess(string registryPath)
     {
         try
         {
-            using (var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(registryPath, true))
+            var hive = registryPath.StartsWith("HKEY_LOCAL_MACHINE") ? Microsoft.Win32.Registry.LocalMachine : Microsoft.Win32.Registry.CurrentUser;
+            using (var key = hive.OpenSubKey(registryPath.Substring(registryPath.IndexOf('\\') + 1), true))
             {
                 if (key == null)
                     return false;
