@@ -51,7 +51,7 @@ public class MatchVocalaOrConsoana : MainGameScript
         // Children 0 to 7 of the letter sequence are treated as vowels and the rest as consonants;
         // the check in BoxClicked uses the same split at 8.
         rndVocala = new Randomizer(0, 8,true) ;
-        rndConsoana = new Randomizer(8, letter.children.Length,true); 
+        rndConsoana = new Randomizer(8, letter.children.Length - 1,true); 
         //setam pozitia letter ului
         letterOriginalPosition = letter.transform.position;
         // Letter starts below the screen at y = -8 and rises to its original position in DoAsk.
