@@ -144,8 +144,8 @@ public class WordsGroupdDetector : MainGameScript
 
         // Separate randomizers per group, so the two logs in a row show different words picked
         // from their own group.
-        GameUtil.Randomizer random1 = new GameUtil.Randomizer(LogsWordsSequence[goodGroupIndex].children);
-        GameUtil.Randomizer random2 = new GameUtil.Randomizer(LogsWordsSequence[badGroupIndex].children);
+        GameUtil.Randomizer random1 = new GameUtil.Randomizer(LogsWordsSequence[0].GetSavedComponentAt<ObjectSequence>(goodGroupIndex).children);
+        GameUtil.Randomizer random2 = new GameUtil.Randomizer(LogsWordsSequence[0].GetSavedComponentAt<ObjectSequence>(badGroupIndex).children);
         // Logs are laid out in rows of two (indices i and i+1). Exactly one log per row gets the
         // right group, chosen at random.
         for (int i = 0; i < LogsWordsSequence.Length; i += 2)
