@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: plain 2D physics. Bodies integrate gravity and velocity; overlapping colliders raise
-// OnTriggerEnter2D / OnCollisionEnter2D once per new contact; there is no collision response.
+// OnTriggerEnter2D / OnCollisionEnter2D once per new contact; there is no collision response. Area effectors push
+// the bodies inside them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,6 +38,8 @@ namespace UnityEngine
         public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
         public float gravityScale = 1;
         public float mass = 1;
+        /// <summary>Linear damping, as Box2D applies it to dynamic bodies: each step velocity *= 1 / (1 + dt * drag).</summary>
+        public float drag;
         public float angularVelocity;
         public bool simulated = true;
         public RigidbodyConstraints2D constraints;
@@ -78,6 +81,7 @@ namespace UnityEngine
             if (bodyType == RigidbodyType2D.Dynamic)
             {
                 m_Velocity += (Physics2D.gravity * gravityScale + m_Force / mass) * dt;
+                m_Velocity *= 1 / (1 + dt * drag);
             }
             m_Force = Vector2.zero;
             if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0)
@@ -102,6 +106,7 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
+        public bool usedByEffector;
         public Vector2 offset;
 
         public Rigidbody2D attachedRigidbody => gameObject.GetComponentInParent<Rigidbody2D>();
@@ -165,6 +170,35 @@ namespace UnityEngine
         internal override bool Closed => false;
     }
 
+    /// <summary>
+    /// Pushes each dynamic body whose collider overlaps this object's collider (one with usedByEffector) with a force
+    /// of forceMagnitude at forceAngle degrees, local to the effector's rotation, every fixed step.
+    /// </summary>
+    public class AreaEffector2D : Behaviour
+    {
+        public float forceAngle;
+        public float forceMagnitude;
+
+        internal void Apply()
+        {
+            Collider2D area = GetComponents<Collider2D>().FirstOrDefault(c => c.enabled && c.usedByEffector);
+            if (!isActiveAndEnabled || area == null)
+            {
+                return;
+            }
+            float angle = (forceAngle + transform.eulerAngles.z) * Mathf.Deg2Rad;
+            var force = new Vector2(Mathf.Cos(angle), Mathf.Sin(angle)) * forceMagnitude;
+            foreach (Rigidbody2D rb in Object.FindObjectsOfType<Rigidbody2D>())
+            {
+                if (rb.simulated && rb.bodyType == RigidbodyType2D.Dynamic
+                    && rb.GetComponents<Collider2D>().Any(c => c.enabled && Physics2D.Overlaps(c, area.WorldPoints, area.Closed, area.Radius)))
+                {
+                    rb.AddForce(force);
+                }
+            }
+        }
+    }
+
     public class Joint2D : Behaviour
     {
         public Rigidbody2D connectedBody;
@@ -197,6 +231,10 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
+            foreach (AreaEffector2D effector in Object.FindObjectsOfType<AreaEffector2D>())
+            {
+                effector.Apply();
+            }
             foreach (Rigidbody2D rb in Object.FindObjectsOfType<Rigidbody2D>())
             {
                 if (rb.simulated)
