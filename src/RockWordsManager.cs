@@ -131,13 +131,13 @@ public class RockWordsManager : MainGameScript
         {
             if (mouseEvet.transform.parent != null)
             {
-                Transform parentTransform = mouseEvet.transform.parent.parent;
+                Transform parentTransform = mouseEvet.transform;
                 string[] nameParts = mouseEvet.name.Split('_');
 
                 if (currentRow == int.Parse(nameParts[0]))
                 {
-                    // Hides the second-to-last child of the stone, taken to be the frame, for
-                    // every word in the current row.
+                    // Hides the second-to-last child of the word, its frame, for every word in
+                    // the current row (the stone's own children are its word sets).
                     parentTransform.GetChild(parentTransform.childCount - 2).gameObject.SetActive(false);
 
                     if (target != mouseEvet.gameObject)
