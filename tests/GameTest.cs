@@ -33,6 +33,24 @@ public abstract class GameTest : IDisposable
 
     protected int Count(string text) => Log.Count(line => line.Contains(text));
 
+    /// <summary>How many printed lines are exactly that line.</summary>
+    protected int Lines(string line) => Log.Count(l => l == line);
+
+    /// <summary>Runs frames until the condition holds; fails after max seconds or at the end of the game.</summary>
+    protected static void WaitUntil(Player p, Func<bool> condition, float max = 10)
+    {
+        for (float end = Time.time + max; !condition(); p.Frame())
+        {
+            Xunit.Assert.True(Time.time < end && !p.Ended, "waited in vain");
+        }
+    }
+
+    /// <summary>The lives left on the game's LifeHUD field.</summary>
+    protected static int Lives(Player p, string field) => Build.Get<EduUtils.GameUtil.LifeHUD>(p.Game, field).lifes;
+
+    /// <summary>The game has ended with that status (the player's last line).</summary>
+    protected void AssertEnd(int status) => Xunit.Assert.Equal($"die({status})", Log.Last());
+
     /// <summary>No script threw.</summary>
     protected void AssertNoExceptions() => Xunit.Assert.Empty(Engine.Exceptions);
 }

@@ -7,27 +7,14 @@ using Xunit;
 
 namespace Games10
 {
-    /// <summary>What the tests of issue 10's games share: waiting as a child would, and reading what is on screen.</summary>
+    /// <summary>What the tests of issue 10's games share: reading what is on screen.</summary>
     public abstract class Games10Test : GameTest
     {
-        /// <summary>Runs frames until the condition holds; fails after max seconds or at the end of the game.</summary>
-        protected static void WaitUntil(Player p, Func<bool> condition, float max = 10)
-        {
-            for (float end = Time.time + max; !condition(); p.Frame())
-            {
-                Assert.True(Time.time < end && !p.Ended, "waited in vain");
-            }
-        }
-
-        protected static int Lives(Player p, string field) => Build.Get<LifeHUD>(p.Game, field).lifes;
-
         protected static Vector3 At(string name) => Player.Find(name).transform.position;
 
         protected static bool Shown(string name) => UnityEngine.Object.FindObjectsOfType<GameObject>().Any(go => go.name == name);
 
-        protected int Lines(string line) => Log.Count(l => l == line);
 
-        protected void AssertEnd(int status) => Assert.Equal($"die({status})", Log.Last());
     }
 
     /// <summary>Bounce on the board, the fan blows the parrot into the chain, the bomb clears the spikes, a swipe drops it.</summary>

@@ -8,26 +8,10 @@ using Xunit;
 
 namespace Games6
 {
-    /// <summary>What the tests of issue 6's games share: waiting as a child would, and reading what is on screen.</summary>
+    /// <summary>What the tests of issue 6's games share: whether the game takes clicks.</summary>
     public abstract class Games6Test : GameTest
     {
-        /// <summary>Runs frames until the condition holds (or the game ends); fails after max seconds.</summary>
-        protected static void WaitUntil(Player p, Func<bool> condition, float max = 10)
-        {
-            for (float end = Time.time + max; !condition(); p.Frame())
-            {
-                Assert.True(Time.time < end && !p.Ended, "waited in vain");
-            }
-        }
-
         protected static bool CanClick(Player p) => Build.Get<bool>(p.Game, "canClick");
-
-        protected static int Lives(Player p, string field) => Build.Get<LifeHUD>(p.Game, field).lifes;
-
-        protected void AssertEnd(int status)
-        {
-            Assert.Equal($"die({status})", Log.Last());
-        }
     }
 
     /// <summary>A letter rises; the vowel box takes children 0 to 7, the consonant box the rest.</summary>

@@ -8,12 +8,10 @@ using Object = UnityEngine.Object;
 
 namespace Games9
 {
-    /// <summary>What the games of issue 9 share in their tests: the lives left and exact log lines.</summary>
+    /// <summary>What the games of issue 9 share in their tests: the lives left.</summary>
     public abstract class Games9Test : GameTest
     {
-        protected static int Lives => Object.FindObjectsOfType<LifeHUD>().Single().lifes;
-
-        protected int Lines(string line) => Log.Count(l => l == line);
+        protected static int LivesLeft => Object.FindObjectsOfType<LifeHUD>().Single().lifes;
     }
 
     public class BridgeWordsManagerTests : Games9Test
@@ -63,7 +61,7 @@ namespace Games9
             p.Click(wrong);
             p.Click(wrong);
             Assert.Equal(1, Lines("bad"));
-            Assert.Equal(2, Lives);
+            Assert.Equal(2, LivesLeft);
             GameObject right = Board(true);
             p.Click(right);
             Assert.Equal(1, Lines("good"));
@@ -129,7 +127,7 @@ namespace Games9
             p.Click("2_2");
             p.Click("2_2");
             Assert.Equal(1, Lines("bad"));
-            Assert.Equal(2, Lives);
+            Assert.Equal(2, LivesLeft);
             Assert.Equal("bad_tarzan", Player.Find("Tarzan").GetComponent<Animator>().CurrentState);
             p.Click("2_1");
             Assert.Equal(2, Lines("good"));
@@ -155,7 +153,7 @@ namespace Games9
                 }
             }
             Assert.Equal(3, Lines("bad"));
-            Assert.Equal(0, Lives);
+            Assert.Equal(0, LivesLeft);
             Assert.Contains("die(0)", Log);
         }
     }
@@ -192,7 +190,7 @@ namespace Games9
             p.Click(rude.gameObject);
             p.Click(rude.gameObject);
             Assert.Equal(1, Lines("Bad sentence"));
-            Assert.Equal(2, Lives);
+            Assert.Equal(2, LivesLeft);
             Assert.Equal(Pancart.PancartState.BAD, rude.State);
             Pancart[] polite = Signs(true);
             foreach (Pancart sign in polite.Skip(1))
@@ -262,7 +260,7 @@ namespace Games9
             Assert.Equal(tapped, Lines("sound: good"));
             Assert.Equal(new[] { "1", "2", "3", "4" }, Log.Where(l => l.Length == 1));
             Assert.Equal(0, Lines("sound: bad"));
-            Assert.Equal(3, Lives);
+            Assert.Equal(3, LivesLeft);
             Assert.Contains("die(1)", Log);
             AssertNoExceptions();
         }
@@ -275,7 +273,7 @@ namespace Games9
             {
                 p.Wait(0.1f);
             }
-            Assert.Equal(2, Lives);
+            Assert.Equal(2, LivesLeft);
             p.Wait(40);
             Assert.Equal(3, Lines("sound: bad"));
             Assert.Contains("END GAME BAD!", Log);
@@ -341,7 +339,7 @@ namespace Games9
                 Step(p, true);
             }
             Assert.Equal(3, Lines("Goood job!"));
-            Assert.Equal(3, Lives);
+            Assert.Equal(3, LivesLeft);
             Assert.Contains("die(1)", Log);
             AssertNoExceptions();
         }
@@ -350,11 +348,11 @@ namespace Games9
         public void A_wrong_flag_costs_one_life_and_the_round_goes_on()
         {
             Player p = Start("BananaRaceGame");
-            while (Lives == 3 && Time.time < 20)
+            while (LivesLeft == 3 && Time.time < 20)
             {
                 Step(p, false);
             }
-            Assert.Equal(2, Lives);
+            Assert.Equal(2, LivesLeft);
             Assert.Equal(1, Lines("sound: bad"));
             Assert.Contains("Has good flags", Log);
             Assert.False(Logged("No more good flags"));
@@ -367,7 +365,7 @@ namespace Games9
             RunTo(p, 8.5f);
             p.Wait(60);
             Assert.Equal(3, Lines("Bad...you have not collected any good flag!"));
-            Assert.Equal(0, Lives);
+            Assert.Equal(0, LivesLeft);
             Assert.Contains("die(0)", Log);
         }
 
