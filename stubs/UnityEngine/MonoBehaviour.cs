@@ -34,14 +34,6 @@ namespace UnityEngine
             }
         });
 
-        public void StopAllCoroutines() => Engine.coroutines.ForEach(c =>
-        {
-            if (c.owner == this)
-            {
-                c.done = true;
-            }
-        });
-
         public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1);
 
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
