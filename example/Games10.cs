@@ -11,26 +11,6 @@ using UnityEngine;
 /// </summary>
 public static partial class Scenes
 {
-    /// <summary>An object with a blank sprite and a box collider, tagged when a tag is given.</summary>
-    static GameObject Solid(string name, Transform parent, float x, float y, float width, float height, string tag = null, bool trigger = false)
-    {
-        GameObject go = Build.Pic(name, parent, x, y);
-        Build.Box(go, width, height).isTrigger = trigger;
-        if (tag != null)
-        {
-            go.tag = tag;
-        }
-        return go;
-    }
-
-    static Rigidbody2D Body(GameObject go, RigidbodyType2D type, float gravityScale = 1)
-    {
-        var rb = go.AddComponent<Rigidbody2D>();
-        rb.bodyType = type;
-        rb.gravityScale = gravityScale;
-        return rb;
-    }
-
     /// <summary>
     /// The parrot falls from the top left onto a board that bounces it; the fan blows it right into the long chain,
     /// which carries it over the spikes and the finish; the button lowers the shelf until its bomb meets the spikes;
@@ -44,14 +24,14 @@ public static partial class Scenes
             Build.Set(main, clip + "FX", Build.Clip(clip));
         }
         Build.Set(main, "lifeHUD", Build.Lives(3));
-        main.ReloadButton = Solid("Reload", null, 8.3f, 4.4f, 0.8f, 0.8f).transform;
+        main.ReloadButton = Build.Solid("Reload", null, 8.3f, 4.4f, 0.8f, 0.8f).transform;
         main.explodeFX = Build.Fx("Explosion");
 
         // Kinematic and hidden until the game shows it and makes it dynamic; the chain lets only "papagal" go free.
         GameObject bird = Build.Pic("papagal", null, -6.5f, 4.2f);
         bird.tag = "parrot";
         bird.AddComponent<CircleCollider2D>().radius = 0.35f;
-        Body(bird, RigidbodyType2D.Kinematic);
+        Build.Body(bird, RigidbodyType2D.Kinematic);
         main.parrot = bird.AddComponent<ParrotEventController>();
         main.parrot.main = main;
         main.parrot.starsFX = Build.Fx("Stars");
@@ -62,15 +42,15 @@ public static partial class Scenes
         main.OriginalLevel = level;
         foreach (var (name, x, y) in new[] { ("StarA", -6.5f, 2.5f), ("StarB", 4f, -3f) })
         {
-            Solid("Shine", Build.Obj(name, level, x, y).transform, x, y, 0.5f, 0.5f, "star", true);
+            Build.Solid("Shine", Build.Obj(name, level, x, y).transform, x, y, 0.5f, 0.5f, "star", true);
         }
-        Solid("Checkpoint", level, -6.5f, 3.3f, 1, 0.2f, "reset", true);
-        GameObject board = Solid("Board", level, -6.5f, -4, 2, 0.3f, "board");
+        Build.Solid("Checkpoint", level, -6.5f, 3.3f, 1, 0.2f, "reset", true);
+        GameObject board = Build.Solid("Board", level, -6.5f, -4, 2, 0.3f, "board");
         Build.Pic("Spring", board.transform, -6.5f, -4.2f);
-        Solid("Spikes", level, 4, -2, 3, 0.5f, "obstacle");
-        Solid("Finish", level, 4, -4.3f, 2, 0.5f, "Finish", true);
+        Build.Solid("Spikes", level, 4, -2, 3, 0.5f, "obstacle");
+        Build.Solid("Finish", level, 4, -4.3f, 2, 0.5f, "Finish", true);
 
-        GameObject fan = Solid("Fan", level, -8.3f, -1, 0.8f, 0.8f);
+        GameObject fan = Build.Solid("Fan", level, -8.3f, -1, 0.8f, 0.8f);
         var blades = Build.Pic("Blades", fan.transform, -8.3f, -1).AddComponent<DOTweenAnimation>();
         blades.autoPlay = false;
         blades.endValue = new Vector3(0, 0, -90);
@@ -88,18 +68,18 @@ public static partial class Scenes
         var cut = Build.Obj("Cut", Build.Prefabs);
         cut.AddComponent<LineRenderer>().positionCount = 2;
         cut.AddComponent<EdgeCollider2D>();
-        Body(cut, RigidbodyType2D.Kinematic);
+        Build.Body(cut, RigidbodyType2D.Kinematic);
         var cutter = Build.Obj("Cutter", level).AddComponent<DragCutController>();
         Build.Set(cutter, "cut", cut);
         Build.Set(cutter, "cutDestroyTime", 0.3f);
 
         // The chain's trigger hangs over the whole height, so the blown parrot meets it at any height.
-        GameObject chain = Solid("Chain", level, -1, 0.5f, 0.4f, 9, null, true);
+        GameObject chain = Build.Solid("Chain", level, -1, 0.5f, 0.4f, 9, null, true);
         Build.Pic("Rope", chain.transform, -1, 0.5f).SetActive(false);
         GameObject link = Build.Pic("Link", chain.transform, -1, 0.5f);
         link.SetActive(false);
         GameObject hook = Build.Obj("Hook", chain.transform, -1, 0.5f);
-        Body(hook, RigidbodyType2D.Kinematic);
+        Build.Body(hook, RigidbodyType2D.Kinematic);
         var links = chain.AddComponent<ChainLinkActionControll>();
         links.cutMain = cutter;
         links.Parrot = bird.transform;
@@ -113,7 +93,7 @@ public static partial class Scenes
         GameObject shelf = Build.Pic("Shelf", level, 5.2f, 3.8f);
         GameObject bomb = Build.Pic("Bomb", shelf.transform, 5.2f, 3.3f);
         bomb.AddComponent<CircleCollider2D>().radius = 0.3f;
-        Body(bomb, RigidbodyType2D.Kinematic);
+        Build.Body(bomb, RigidbodyType2D.Kinematic);
         bomb.AddComponent<BombActionDestroyer>();
         ObjectSequence button = Build.Seq("Button", level, 2, k => k == 0 ? "Off" : "On", 8, -4);
         Build.Box(button.gameObject, 1, 0.6f);
@@ -140,22 +120,22 @@ public static partial class Scenes
         game.badFX = Build.Clip("bad");
         game.life = Build.Lives(3);
         game.toAsk = 2;
-        game.reloadButton = Solid("Reload", null, 8.3f, 4.4f, 0.8f, 0.8f);
+        game.reloadButton = Build.Solid("Reload", null, 8.3f, 4.4f, 0.8f, 0.8f);
         Transform levels = Build.Obj("Levels").transform;
         float[][] layouts = { new[] { 5, 1, 1, 2, 0, 3, 1, -4.6f }, new[] { -6, 1.4f, 1, 1.5f, -6.7f, -1.5f, 0, -4.4f } };
         for (int i = 0; i < layouts.Length; i++)
         {
             float[] l = layouts[i];
             Transform level = Build.Obj("Level" + i, levels).transform;
-            Solid("Gate", level, l[0], l[1], l[2], l[3], "poarta", true);
-            Solid("Rock", level, l[4], l[5], 1, 1, "obstacle", true);
-            Solid("Trampoline", level, l[6], l[7], 1.4f, 0.4f, "trambulina", true);
+            Build.Solid("Gate", level, l[0], l[1], l[2], l[3], "poarta", true);
+            Build.Solid("Rock", level, l[4], l[5], 1, 1, "obstacle", true);
+            Build.Solid("Trampoline", level, l[6], l[7], 1.4f, 0.4f, "trambulina", true);
         }
         game.levels = levels.gameObject.AddComponent<ObjectSequence>();
 
         GameObject hedgehog = Build.Pic("Hedgehog", null, -7.41f, -4.39f);
         hedgehog.AddComponent<CircleCollider2D>().radius = 0.35f;
-        Body(hedgehog, RigidbodyType2D.Dynamic, 0);
+        Build.Body(hedgehog, RigidbodyType2D.Dynamic, 0);
         game.projectile = hedgehog.AddComponent<HedgehodProjectile>();
         game.projectile.jumpPower = 8;
         GameObject lion = Build.Pic("Lion", null, -8.3f, -3.6f);
@@ -185,8 +165,8 @@ public static partial class Scenes
         game.goodFX = Build.Clip("good");
         game.badFX = Build.Clip("bad");
         game.toAsk = 2;
-        game.buttonStart = Solid("Start", null, 6.5f, -4.4f, 1.2f, 0.6f);
-        game.buttonRestart = Solid("Restart", null, 8.2f, -4.4f, 1.2f, 0.6f);
+        game.buttonStart = Build.Solid("Start", null, 6.5f, -4.4f, 1.2f, 0.6f);
+        game.buttonRestart = Build.Solid("Restart", null, 8.2f, -4.4f, 1.2f, 0.6f);
         game.lineManager = Build.Obj("Lines");
         var draw = game.lineManager.AddComponent<DrawLine>();
         draw.lineRendererPrefab = Build.Obj("Line", Build.Prefabs).AddComponent<LineRenderer>();
@@ -214,13 +194,13 @@ public static partial class Scenes
                 {
                     animal.tag = animal.name;
                     Build.Box(animal, 0.8f, 0.8f);
-                    Body(animal, RigidbodyType2D.Kinematic);
+                    Build.Body(animal, RigidbodyType2D.Kinematic);
                 }
                 Build.Set(slot, "currentIndex", kinds[i][s]);
                 slots.Add(slot);
                 if (kinds[i][s] == 2)
                 {
-                    Solid("Mark", level, x, -1, 1.2f, 0.3f).AddComponent<Zebra>();
+                    Build.Solid("Mark", level, x, -1, 1.2f, 0.3f).AddComponent<Zebra>();
                 }
             }
             puzzle.characters = slots.ToArray();
@@ -230,7 +210,7 @@ public static partial class Scenes
             nut.radius = 0.3f;
             nut.isTrigger = true;
             puzzle.ghinda = acorn.transform;
-            var slide = Solid("Mud", level, -3, -3, 2.2f, 0.5f, "mud").AddComponent<DOTweenPath>();
+            var slide = Build.Solid("Mud", level, -3, -3, 2.2f, 0.5f, "mud").AddComponent<DOTweenPath>();
             slide.wps.Add(new Vector3(3, -3));
             slide.duration = 4;
             slide.loops = -1;
@@ -279,7 +259,7 @@ public static partial class Scenes
             float y = 1.8f * i - 3.6f;
             GameObject box = Build.Pic("Box" + i, null, 5, y);
             box.AddComponent<PolygonCollider2D>().points = new[] { new Vector2(-0.7f, -0.7f), new Vector2(0.7f, -0.7f), new Vector2(0.7f, 0.7f), new Vector2(-0.7f, 0.7f) };
-            Body(box, RigidbodyType2D.Dynamic, 0).drag = 5;
+            Build.Body(box, RigidbodyType2D.Dynamic, 0).drag = 5;
             foreach (string part in new[] { "Lid", "Front", "Shadow" })
             {
                 Build.Pic(part, box.transform, 5, y);
@@ -293,7 +273,7 @@ public static partial class Scenes
         var round = ball.gameObject.AddComponent<CircleCollider2D>();
         round.radius = 0.2f;
         round.isTrigger = true;
-        Body(ball.gameObject, RigidbodyType2D.Dynamic, 0);
+        Build.Body(ball.gameObject, RigidbodyType2D.Dynamic, 0);
         ball.gameObject.AddComponent<BulletEventSystem>();
         game.gun = Build.Pic("Gun", null, -6, 0).AddComponent<GunController>();
         game.gun.origin = Build.Obj("Muzzle", game.gun.transform, -5.2f, 0).transform;
@@ -347,7 +327,7 @@ public static partial class Scenes
 
         GameObject croco = Build.Pic("Croco", null, 0, -3.5f);
         Build.Box(croco, 1.6f, 1).isTrigger = true;
-        Body(croco, RigidbodyType2D.Kinematic);
+        Build.Body(croco, RigidbodyType2D.Kinematic);
         var mover = croco.AddComponent<ArrowKeyMover>();
         mover.limitX = true;
         mover.minX = -7;

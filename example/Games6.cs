@@ -4,14 +4,6 @@ using UnityEngine;
 /// <summary>The builders of issue 6's games: what each game's scene holds, made in code.</summary>
 public static partial class Scenes
 {
-    /// <summary>A clickable picture with a box collider.</summary>
-    static GameObject Button(string name, float x, float y, float width = 2, float height = 2, Transform parent = null)
-    {
-        GameObject go = Build.Pic(name, parent, x, y);
-        Build.Box(go, width, height);
-        return go;
-    }
-
     /// <summary>An ObjectSequence with a box collider, its children named by childName.</summary>
     static ObjectSequence ClickSeq(string name, int count, System.Func<int, string> childName, float x, float y, float width = 2, float height = 2)
     {
@@ -34,7 +26,7 @@ public static partial class Scenes
         game.goodFX = Build.Clip("good");
         game.badFX = Build.Clip("bad");
         game.letter = Build.Seq("Letter", null, letters.Length, i => letters[i], 0, 1.5f);
-        game.boxes = new[] { Button("vowel", -4, -2.5f, 3, 2), Button("consonant", 4, -2.5f, 3, 2) };
+        game.boxes = new[] { Build.Solid("vowel", null, -4, -2.5f, 3, 2), Build.Solid("consonant", null, 4, -2.5f, 3, 2) };
         game.tufisRenderer = Build.Pic("Bush", null, 0, -4).GetComponent<SpriteRenderer>();
         game.tufisRenderer.sortingLayerName = "foreground2";
         game.toAsk = 5;
@@ -107,7 +99,7 @@ public static partial class Scenes
         game.Songs = Build.Clips("sentence", 40, 2);
         game.GoodFX = Build.Clip("good");
         game.BadFX = Build.Clip("bad");
-        game.RelistenButton = Button("relisten", 7, 3.5f, 1.5f, 1.5f);
+        game.RelistenButton = Build.Solid("relisten", null, 7, 3.5f, 1.5f, 1.5f);
         string[] signs = { "?", "!", "." };
         string[] names = { "question", "exclaim", "period" };
         game.Signs = new GameObject[3];
@@ -118,7 +110,7 @@ public static partial class Scenes
             GameObject monkey = Build.Pic("Monkey" + m, null, -5 + 5 * m, 0);
             game.monkeyAnimators[m] = monkey.AddComponent<Animator>();
             game.monkeyMouths[m] = Build.Seq("Mouth", monkey.transform, 3, i => new[] { "idle", "good", "bad" }[i], -5 + 5 * m, 0.5f);
-            game.Signs[m] = Button(names[m], -5 + 5 * m, -3, 2, 2, monkey.transform);
+            game.Signs[m] = Build.Solid(names[m], monkey.transform, -5 + 5 * m, -3);
             game.Signs[m].AddComponent<SignIndex>().sign = signs[m];
         }
         game.canClick = true;
@@ -133,9 +125,9 @@ public static partial class Scenes
         game.questionSounds = Build.Clips("name", 22, 1.5f);
         game.goodFX = Build.Clip("good");
         game.badFX = Build.Clip("bad");
-        game.replayBtn = Button("replay", 6, 3.5f, 1.5f, 1.5f);
-        game.trueButton = Button("true", -3, -3);
-        game.falseButton = Button("false", 3, -3);
+        game.replayBtn = Build.Solid("replay", null, 6, 3.5f, 1.5f, 1.5f);
+        game.trueButton = Build.Solid("true", null, -3, -3);
+        game.falseButton = Build.Solid("false", null, 3, -3);
         game.lifeHUD = Build.Lives(3);
         game.toAsk = 7;
     }

@@ -211,7 +211,7 @@ public static partial class Scenes
         {
             GameObject hedgehog = Build.Pic("Hedgehog" + i, river.transform, 0, -1.5f + 2 * i);
             hedgehog.AddComponent<CircleCollider2D>();
-            hedgehog.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+            Build.Body(hedgehog, RigidbodyType2D.Kinematic);
             hedgehog.AddComponent<HedgehogSpawner>();
             game.Hedgehogs[i] = hedgehog.transform;
         }

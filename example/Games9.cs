@@ -11,9 +11,6 @@ public static partial class Scenes
     static ObjectSequence Named(string name, Transform parent, float x, float y, params string[] names) =>
         Build.Seq(name, parent, names.Length, i => names[i], x, y);
 
-    /// <summary>A kinematic body, so that its collider raises contacts without falling.</summary>
-    static void Body(GameObject go) => go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
-
     public static void BridgeWordsManager(Player p)
     {
         string[] groups = { "animals", "fruits", "colors", "numbers" };
@@ -136,7 +133,7 @@ public static partial class Scenes
         // The car drives round the screen four times; its trigger meets the stones left on its way.
         GameObject car = Build.Pic("Car", null, -6, -3.5f);
         Build.Box(car, 1, 0.6f).isTrigger = true;
-        Body(car);
+        Build.Body(car, RigidbodyType2D.Kinematic);
         var path = car.AddComponent<DOTweenPath>();
         path.wps = new List<Vector3> { new Vector3(6, -3.5f), new Vector3(6, 3.5f), new Vector3(-6, 3.5f), new Vector3(-6, -3.5f) };
         path.duration = 8;
@@ -173,7 +170,7 @@ public static partial class Scenes
         // Tarzan runs along the bottom, kept inside the screen; the arrows sit below him in the corners.
         ObjectSequence tarzan = Named("Tarzan", null, 0, -3.2f, "stand", "left", "right");
         Build.Box(tarzan.gameObject, 0.8f, 0.8f);
-        Body(tarzan.gameObject);
+        Build.Body(tarzan.gameObject, RigidbodyType2D.Kinematic);
         var mover = tarzan.gameObject.AddComponent<ArrowKeyMover>();
         mover.speed = 6;
         mover.limitX = true;
