@@ -50,7 +50,7 @@ public class MatchVocalaOrConsoana : MainGameScript
         }
         // Children 0 to 7 of the letter sequence are treated as vowels and the rest as consonants;
         // the check in BoxClicked uses the same split at 8.
-        rndVocala = new Randomizer(0, 8,true) ;
+        rndVocala = new Randomizer(0, 7,true) ;
         rndConsoana = new Randomizer(8, letter.children.Length - 1,true); 
         //setam pozitia letter ului
         letterOriginalPosition = letter.transform.position;

@@ -18,12 +18,7 @@ public class WindowsUUIDProvider : IDProviderBase
 
     public override void RequestID()
     {
-        // An empty result means WriteKey has already handed a new ID to the listeners.
-        string id = GetKey(PrincipalRegistryKey);
-        if (id != "")
-        {
-            DispatchIDRecived(id);
-        }
+        GetKey(PrincipalRegistryKey);
     }
 
     /// <summary>
@@ -84,6 +79,7 @@ public class WindowsUUIDProvider : IDProviderBase
                 string machineGuid = GetMachineGuid();
                 var decryptedID = DecryptUsingMachineGuid(id, machineGuid);
                 Debug.Log("Decrypted ID: " + decryptedID);
+                DispatchIDRecived(decryptedID);
                 return decryptedID;
             }
         }
@@ -103,7 +99,7 @@ public class WindowsUUIDProvider : IDProviderBase
             string id = Guid.NewGuid().ToString();
             string encryptedID = EncryptUsingMachineGuid(id, machineGuid);
             Microsoft.Win32.Registry.SetValue(requestKey, "ID", encryptedID);
-            // Listeners receive the plain ID, as GetKey returns it for a stored key.
+            // Listeners receive the plain ID, as GetKey hands it on for a stored key.
             DispatchIDRecived(id);
             return true;
         }
@@ -148,9 +144,8 @@ public class WindowsUUIDProvider : IDProviderBase
 
             using (Aes aes = Aes.Create())
             {
-                // The GUID is padded with spaces to 32 characters to make a 256-bit key; a longer
-                // string would give an invalid key size.
-                aes.Key = Encoding.UTF8.GetBytes(machineGuid.PadRight(32));
+                // The GUID is padded with spaces or cut to 32 characters to make a 256-bit key.
+                aes.Key = Encoding.UTF8.GetBytes(machineGuid.PadRight(32).Substring(0, 32));
                 // An all-zero IV is used, so the same input and GUID always give the same
                 // ciphertext.
                 aes.IV = new byte[16];
@@ -180,7 +175,7 @@ public class WindowsUUIDProvider : IDProviderBase
 
             using (Aes aes = Aes.Create())
             {
-                aes.Key = Encoding.UTF8.GetBytes(machineGuid.PadRight(32));
+                aes.Key = Encoding.UTF8.GetBytes(machineGuid.PadRight(32).Substring(0, 32));
                 aes.IV = new byte[16];
 
                 using (ICryptoTransform encryptor = aes.CreateEncryptor(aes.Key, aes.IV))
