@@ -35,7 +35,7 @@ public static partial class Scenes
         main.parrot = bird.AddComponent<ParrotEventController>();
         main.parrot.main = main;
         main.parrot.starsFX = Build.Fx("Stars");
-        main.parrot.thrustForce = 12;
+        main.parrot.thrustForce = 6;
         bird.SetActive(false);
 
         Transform level = Build.Obj("Level").transform;
@@ -107,13 +107,13 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The lion hits the hedgehog from (-7.41, -4.39) with the velocity the mouse gives. The stand-in has no ground to
-    /// hold a body at rest, so the hedgehog flies with gravity off: straight at the mouse point, reached a second after
-    /// the launch. Level 0 takes a straight shot at the gate; in level 1 the rock covers it and the trampoline's bounce
-    /// reaches it.
+    /// The lion hits the hedgehog from (-7.41, -4.39), where it stands on the ground, with the velocity the mouse gives,
+    /// under the gravity its trajectory dots assume. No shot climbs above y 0: level 0's gate is reached directly; level
+    /// 1's hangs higher, over its rock, and only the trampoline's bounce reaches it.
     /// </summary>
     public static void HedgehodManager(Player p)
     {
+        Physics2D.gravity = new Vector2(0, -10);
         // Made first, so its Start adds the reload button's mouse events before the lion's Start looks them up.
         var game = Build.Obj("SCRIPT").AddComponent<global::HedgehodManager>();
         game.goodFX = Build.Clip("good");
@@ -121,21 +121,22 @@ public static partial class Scenes
         game.life = Build.Lives(3);
         game.toAsk = 2;
         game.reloadButton = Build.Solid("Reload", null, 8.3f, 4.4f, 0.8f, 0.8f);
+        Build.Solid("Ground", null, 0, -5.2f, 20, 0.92f);
         Transform levels = Build.Obj("Levels").transform;
-        float[][] layouts = { new[] { 5, 1, 1, 2, 0, 3, 1, -4.6f }, new[] { -6, 1.4f, 1, 1.5f, -6.7f, -1.5f, 0, -4.4f } };
+        float[][] layouts = { new[] { 4.5f, -1.8f, 0, 0, 8, 3 }, new[] { -4.5f, 0.8f, -4.5f, -1, 3, -2 } };
         for (int i = 0; i < layouts.Length; i++)
         {
             float[] l = layouts[i];
             Transform level = Build.Obj("Level" + i, levels).transform;
-            Build.Solid("Gate", level, l[0], l[1], l[2], l[3], "poarta", true);
-            Build.Solid("Rock", level, l[4], l[5], 1, 1, "obstacle", true);
-            Build.Solid("Trampoline", level, l[6], l[7], 1.4f, 0.4f, "trambulina", true);
+            Build.Solid("Gate", level, l[0], l[1], 1, 1.5f, "poarta", true);
+            Build.Solid("Rock", level, l[2], l[3], 1, 1, "obstacle", true);
+            Build.Solid("Trampoline", level, l[4], l[5], 1.4f, 0.4f, "trambulina", true);
         }
         game.levels = levels.gameObject.AddComponent<ObjectSequence>();
 
         GameObject hedgehog = Build.Pic("Hedgehog", null, -7.41f, -4.39f);
         hedgehog.AddComponent<CircleCollider2D>().radius = 0.35f;
-        Build.Body(hedgehog, RigidbodyType2D.Dynamic, 0);
+        Build.Body(hedgehog, RigidbodyType2D.Dynamic);
         game.projectile = hedgehog.AddComponent<HedgehodProjectile>();
         game.projectile.jumpPower = 8;
         GameObject lion = Build.Pic("Lion", null, -8.3f, -3.6f);
@@ -154,9 +155,9 @@ public static partial class Scenes
     static readonly string[] Animals = { "rhino", "squirrel", "zebra" };
 
     /// <summary>
-    /// Start drops the characters straight down (lines have no collision response here, so they steer nothing). The
-    /// mud slides to and fro under them (4 s a way): level 0 needs it under the rhino on the left when they land, a
-    /// second after start; level 1 (zebra, rhino, squirrel) needs it in the middle, under the rhino.
+    /// Start drops the characters onto the lines drawn under them. The mud lies under the squirrel, the acorn off to its
+    /// right and, in level 1 (zebra, rhino, squirrel), the zebra's mark off to the left: only lines that lead the
+    /// squirrel to the acorn, the rhino into the mud and the zebra to its mark win.
     /// </summary>
     public static void SquirrelPuzzleManager(Player p)
     {
@@ -200,21 +201,17 @@ public static partial class Scenes
                 slots.Add(slot);
                 if (kinds[i][s] == 2)
                 {
-                    Build.Solid("Mark", level, x, -1, 1.2f, 0.3f).AddComponent<Zebra>();
+                    Build.Solid("Mark", level, -7, -1, 1.2f, 0.3f).AddComponent<Zebra>();
                 }
             }
             puzzle.characters = slots.ToArray();
-            GameObject acorn = Build.Pic("Acorn", level, 3, 0);
+            GameObject acorn = Build.Pic("Acorn", level, 7, 0);
             acorn.tag = "ghinda";
             var nut = acorn.AddComponent<CircleCollider2D>();
             nut.radius = 0.3f;
             nut.isTrigger = true;
             puzzle.ghinda = acorn.transform;
-            var slide = Build.Solid("Mud", level, -3, -3, 2.2f, 0.5f, "mud").AddComponent<DOTweenPath>();
-            slide.wps.Add(new Vector3(3, -3));
-            slide.duration = 4;
-            slide.loops = -1;
-            slide.loopType = LoopType.Yoyo;
+            Build.Solid("Mud", level, 3, -3, 2.2f, 0.5f, "mud");
         }
         game.levels = levels.gameObject.AddComponent<ObjectSequence>();
     }

@@ -109,7 +109,7 @@ namespace Games10
         }
     }
 
-    /// <summary>The hedgehog flies straight at the mouse point; level 0 by a direct shot, level 1 off the trampoline.</summary>
+    /// <summary>The hedgehog flies the dotted curve: level 0's gate directly, level 1's off the trampoline.</summary>
     public class HedgehodTests : Games10Test
     {
         static void Shoot(Player p, float x, float y, float wait = 2.5f)
@@ -124,12 +124,12 @@ namespace Games10
         public void The_gate_then_the_trampoline_to_the_gate_win()
         {
             Player p = Start("HedgehodManager");
-            Shoot(p, 5, 1);
+            Shoot(p, 4, 3);
             Assert.Equal(1, Lines("good"));
             p.Wait(1);
             Assert.Equal(new Vector3(-7.41f, -4.39f), At("Hedgehog"));
             Assert.Equal(1, ((global::HedgehodManager)p.Game).levels.CurrentChildIndex);
-            Shoot(p, 0, -4.4f);
+            Shoot(p, 4, 3);
             p.Wait(1);
             AssertEnd(1);
             Assert.Equal(2, Lines("good"));
@@ -141,11 +141,11 @@ namespace Games10
         public void The_rock_costs_one_life_and_puts_the_hedgehog_back_ready()
         {
             Player p = Start("HedgehodManager");
-            Shoot(p, 0, 3);
+            Shoot(p, 0, 5);
             Assert.Equal(1, Lines("bad"));
             Assert.Equal(2, Lives(p, "life"));
             Assert.Equal(new Vector3(-7.41f, -4.39f), At("Hedgehog"));
-            Shoot(p, 5, 1);
+            Shoot(p, 4, 3);
             Assert.Equal(1, Lines("good"));
         }
 
@@ -155,7 +155,7 @@ namespace Games10
             Player p = Start("HedgehodManager");
             for (int i = 0; i < 3; i++)
             {
-                Shoot(p, 0, 3);
+                Shoot(p, 0, 5);
             }
             AssertEnd(0);
             Assert.True(Logged("End Game Bad"));
@@ -175,38 +175,31 @@ namespace Games10
             Assert.True(At("Hedgehog").x > away.x);
             p.Click("Reload");
             Assert.Equal(new Vector3(-7.41f, -4.39f), At("Hedgehog"));
-            Shoot(p, 5, 1);
+            Shoot(p, 4, 3);
             Assert.Equal(1, Lines("good"));
         }
 
         [Fact]
-        public void Dots_show_the_path_only_while_the_button_is_held()
+        public void Dots_show_the_path_only_while_the_button_is_held_and_the_hedgehog_flies_it()
         {
             Player p = Start("HedgehodManager");
-            p.MoveMouse(new Vector3(5, 1));
+            p.MoveMouse(new Vector3(0, 0));
             p.Press();
-            Assert.Equal(8, UnityEngine.Object.FindObjectsOfType<GameObject>().Count(go => go.name == "Dot(Clone)"));
+            Vector3[] dots = UnityEngine.Object.FindObjectsOfType<GameObject>().Where(go => go.name == "Dot(Clone)")
+                .Select(go => go.transform.position).OrderBy(d => d.x).ToArray();
+            Assert.Equal(7, dots.Length);
             p.Release();
             p.Frame();
             Assert.False(Shown("Dot(Clone)"));
+            // The fifth dot is where the curve is half a second into the flight.
+            WaitUntil(p, () => At("Hedgehog").x >= dots[4].x);
+            Assert.True(Mathf.Abs(At("Hedgehog").y - dots[4].y) < 0.3f);
         }
     }
 
-    /// <summary>Start drops the characters; the mud slides to and fro under them, 4 s a way, and they land a second later.</summary>
+    /// <summary>Start drops the characters onto the lines drawn under them; with no line the squirrel falls in the mud.</summary>
     public class SquirrelPuzzleTests : Games10Test
     {
-        /// <summary>Waits until the mud passes x moving the given way (+1 right, -1 left).</summary>
-        static void WaitForMud(Player p, float x, int way)
-        {
-            float last = At("Mud").x;
-            WaitUntil(p, () =>
-            {
-                float now = At("Mud").x, before = last;
-                last = now;
-                return (now - before) * way > 0 && (now - x) * way >= 0;
-            });
-        }
-
         static void Drag(Player p, params float[] xy)
         {
             p.MoveMouse(new Vector3(xy[0], xy[1]));
@@ -218,10 +211,12 @@ namespace Games10
             p.Release();
         }
 
-        /// <summary>Level 0: the mud is at the left under the rhino when they land.</summary>
+        /// <summary>Level 0: a line from under the squirrel to the acorn, one from under the rhino to the mud.</summary>
         void WinLevel0(Player p)
         {
-            WaitForMud(p, -1.5f, -1);
+            Drag(p, 2.2f, 1.3f, 7.5f, -0.2f);
+            Drag(p, -3.5f, 1.3f, 1.5f, -1.5f);
+            Assert.True(Shown("Line(Clone)") && Shown("Edge(Clone)"));
             p.Click("Start");
             WaitUntil(p, () => Logged("Level Complete"));
         }
@@ -230,13 +225,13 @@ namespace Games10
         public void Rhino_in_the_mud_and_squirrel_at_the_acorn_then_the_zebra_mark_win()
         {
             Player p = Start("SquirrelPuzzleManager");
-            Drag(p, -5, 1, -2, 0, 0, -1);
-            Assert.True(Shown("Line(Clone)") && Shown("Edge(Clone)"));
             WinLevel0(p);
             Assert.True(Logged("Squirrel GOOD") && Logged("Rhino GOOD"));
             WaitUntil(p, () => Logged("NEXT LEVEL EVENT"));
             Assert.False(Shown("Edge(Clone)"));
-            WaitForMud(p, -1.5f, 1);
+            Drag(p, 2.2f, 1.3f, 7.5f, -0.2f);
+            Drag(p, -0.5f, 1.3f, 2, -1);
+            Drag(p, -2.5f, 1.3f, -6.6f, -0.7f);
             p.Click("Start");
             p.Wait(5);
             AssertEnd(1);
@@ -247,10 +242,9 @@ namespace Games10
         }
 
         [Fact]
-        public void Squirrel_in_the_mud_costs_one_life_and_resets_the_level()
+        public void Start_with_no_line_drops_the_squirrel_in_the_mud_for_one_life_and_resets_the_level()
         {
             Player p = Start("SquirrelPuzzleManager");
-            WaitForMud(p, 1.5f, 1);
             p.Click("Start");
             WaitUntil(p, () => Logged("Fall out squirrel"));
             Assert.Equal(1, Count("sound: bad"));
@@ -266,7 +260,8 @@ namespace Games10
             Player p = Start("SquirrelPuzzleManager");
             WinLevel0(p);
             WaitUntil(p, () => Logged("NEXT LEVEL EVENT"));
-            WaitForMud(p, -1.5f, -1);
+            Drag(p, 2.2f, 1.3f, 7.5f, -0.2f);
+            Drag(p, -3.5f, 1.3f, 1.5f, -1.5f);
             p.Click("Start");
             WaitUntil(p, () => Logged("Fall out zebra"));
             Assert.Equal(2, Log.Count(l => l.StartsWith("Fall out")));
@@ -280,7 +275,6 @@ namespace Games10
             Player p = Start("SquirrelPuzzleManager");
             for (int i = 0; i < 3; i++)
             {
-                WaitForMud(p, 1.5f, 1);
                 p.Click("Start");
                 WaitUntil(p, () => Count("Fall out squirrel") > i || p.Ended);
             }

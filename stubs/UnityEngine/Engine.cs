@@ -38,7 +38,7 @@ namespace UnityEngine
             Printed?.Invoke(line);
         }
 
-        /// <summary>Destroys every object at once and starts time again from zero.</summary>
+        /// <summary>Destroys every object at once, restores the physics settings and starts time again from zero.</summary>
         public static void Reset()
         {
             foreach (GameObject go in objects)
@@ -53,6 +53,7 @@ namespace UnityEngine
             destroys.Clear();
             Exceptions.Clear();
             Physics2D.contacts.Clear();
+            Physics2D.gravity = new Vector2(0, -9.81f);
             Time.time = Time.deltaTime = 0;
             Time.frameCount = 0;
             fixedAccumulator = 0;

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: plain 2D physics. Bodies integrate gravity and velocity; overlapping colliders raise
-// OnTriggerEnter2D / OnCollisionEnter2D once per new contact; there is no collision response. Area effectors push
-// the bodies inside them.
+// OnTriggerEnter2D / OnCollisionEnter2D once per new contact; a dynamic body's solid collider is then pushed out of
+// the solid colliders of static or kinematic bodies, or of no body, and loses its velocity into them (no bounce, no
+// friction). Area effectors push the bodies inside them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -269,6 +270,84 @@ namespace UnityEngine
             }
             contacts.Clear();
             contacts.UnionWith(now);
+            Separate(LiveColliders());
+        }
+
+        /// <summary>
+        /// Pushes each dynamic body's solid collider out of the solid colliders of static or kinematic bodies, or of no
+        /// body, the shortest way, and takes away the part of its velocity that goes into them.
+        /// </summary>
+        static void Separate(Collider2D[] all)
+        {
+            foreach (Collider2D a in all)
+            {
+                Rigidbody2D body = a.attachedRigidbody;
+                if (a.isTrigger || body == null || !body.simulated || body.bodyType != RigidbodyType2D.Dynamic)
+                {
+                    continue;
+                }
+                foreach (Collider2D b in all)
+                {
+                    Rigidbody2D other = b.attachedRigidbody;
+                    if (b.isTrigger || other == body || (other != null && (!other.simulated || other.bodyType == RigidbodyType2D.Dynamic)))
+                    {
+                        continue;
+                    }
+                    // An edge is met segment by segment; a box, a polygon or a circle as one convex shape.
+                    Vector2[] points = b.WorldPoints;
+                    IEnumerable<Vector2[]> parts = b.Closed ? new[] { points } : Segments(points, false).Select(s => new[] { s.Item1, s.Item2 });
+                    foreach (Vector2[] part in parts)
+                    {
+                        if (Separation(a.WorldPoints, a.Radius, part, b.Radius, out Vector2 push))
+                        {
+                            body.transform.position += (Vector3)push;
+                            Vector2 normal = push.normalized;
+                            float into = Vector2.Dot(body.velocity, normal);
+                            if (into < 0)
+                            {
+                                body.velocity -= normal * into;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// The shortest push that takes convex shape a out of convex shape b (each a point, a segment or a polygon,
+        /// widened by its radius), by the separating axes; false when they do not overlap.
+        /// </summary>
+        static bool Separation(Vector2[] a, float ra, Vector2[] b, float rb, out Vector2 push)
+        {
+            push = Vector2.zero;
+            float best = float.MaxValue;
+            foreach (Vector2 axis in Axes(a, b).Concat(Axes(b, a)).Where(v => v != Vector2.zero))
+            {
+                float minA = a.Min(v => Vector2.Dot(v, axis)) - ra, maxA = a.Max(v => Vector2.Dot(v, axis)) + ra;
+                float minB = b.Min(v => Vector2.Dot(v, axis)) - rb, maxB = b.Max(v => Vector2.Dot(v, axis)) + rb;
+                float back = maxA - minB, forth = maxB - minA;
+                if (back <= 0 || forth <= 0)
+                {
+                    return false;
+                }
+                if (Math.Min(back, forth) < best)
+                {
+                    best = Math.Min(back, forth);
+                    push = back < forth ? axis * -back : axis * forth;
+                }
+            }
+            return best < float.MaxValue;
+        }
+
+        /// <summary>The normals of a shape's sides; for a point (a circle's centre), the way to the other's nearest point.</summary>
+        static IEnumerable<Vector2> Axes(Vector2[] shape, Vector2[] other)
+        {
+            if (shape.Length == 1)
+            {
+                Vector2 nearest = other.OrderBy(v => Vector2.Distance(v, shape[0])).First();
+                return new[] { (nearest - shape[0]).normalized };
+            }
+            return Segments(shape, true).Select(s => new Vector2(s.Item1.y - s.Item2.y, s.Item2.x - s.Item1.x).normalized);
         }
 
         static void Enter(Collider2D self, Collider2D other)
