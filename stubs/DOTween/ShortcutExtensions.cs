@@ -21,7 +21,7 @@ namespace DG.Tweening
             {
                 Vector3 p = target.position;
                 target.position = new Vector3(v, p.y, p.z);
-            });
+            }, v => v);
         }
 
         /// <summary>Moves the world y.</summary>
@@ -31,7 +31,7 @@ namespace DG.Tweening
             {
                 Vector3 p = target.position;
                 target.position = new Vector3(p.x, v, p.z);
-            });
+            }, v => v);
         }
 
         /// <summary>Moves the local x.</summary>
@@ -61,11 +61,11 @@ namespace DG.Tweening
                 Lerps.Lerp, new Vector3(endValue, endValue, endValue), null, v => new Vector3(v, v, v));
         }
 
-        /// <summary>Scales to a local scale; From(v) starts from (v, v, v).</summary>
+        /// <summary>Scales to a local scale.</summary>
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
             return new ValueTweener<Vector3>(target, duration, () => target.localScale, v => target.localScale = v,
-                Lerps.Lerp, endValue, null, v => new Vector3(v, v, v));
+                Lerps.Lerp, endValue);
         }
 
         /// <summary>Scales the local y.</summary>
@@ -156,9 +156,10 @@ namespace DG.Tweening
                 Lerps.Lerp, endValue, endFor);
         }
 
-        private static Tweener Axis(Object target, float duration, float endValue, System.Func<float> getter, System.Action<float> setter)
+        private static Tweener Axis(Object target, float duration, float endValue, System.Func<float> getter, System.Action<float> setter,
+            System.Func<float, float> fromValue = null)
         {
-            return new ValueTweener<float>(target, duration, getter, setter, Lerps.Lerp, endValue, null, v => v);
+            return new ValueTweener<float>(target, duration, getter, setter, Lerps.Lerp, endValue, null, fromValue);
         }
 
         /// <summary>The angle difference wrapped to -180..180 (exactly 180 is kept as is).</summary>

@@ -21,12 +21,8 @@ namespace UnityEngine
 
     public sealed class RangeAttribute : PropertyAttribute
     {
-        public readonly float min, max;
-
         public RangeAttribute(float min, float max)
         {
-            this.min = min;
-            this.max = max;
         }
     }
 
@@ -54,10 +50,7 @@ namespace UnityEngine.Serialization
     {
         public FormerlySerializedAsAttribute(string oldName)
         {
-            this.oldName = oldName;
         }
-
-        public string oldName { get; }
     }
 }
 

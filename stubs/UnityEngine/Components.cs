@@ -16,14 +16,13 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
 
         /// <summary>pivot is normalised (0..1) as in Unity; the size in world units is rect / pixelsPerUnit.</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100) =>
-            new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
+            new Sprite { rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
 
         public Bounds bounds => new Bounds(
             new Vector3((rect.width / 2 - pivot.x) / pixelsPerUnit, (rect.height / 2 - pivot.y) / pixelsPerUnit),
@@ -32,14 +31,12 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Color color = Color.white;
         public Vector2 mainTextureOffset;
     }
 
     public class Renderer : Component
     {
         [SerializeField] Material m_Material;
-        public bool enabled = true;
         public string sortingLayerName = "Default";
         public int sortingOrder;
 
@@ -87,11 +84,10 @@ namespace UnityEngine
     {
         public int samples { get; private set; }
         public int frequency { get; private set; }
-        public int channels { get; private set; }
         public float length => frequency == 0 ? 0 : (float)samples / frequency;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
     }
 
     public class AudioSource : Behaviour
@@ -103,8 +99,6 @@ namespace UnityEngine
         float startTime;
 
         public bool isPlaying => playing && !destroyed && clip != null && (loop || Time.time - startTime < clip.length);
-
-        public float time => playing ? Time.time - startTime : 0;
 
         public void Play()
         {
@@ -147,8 +141,6 @@ namespace UnityEngine
             playing = true;
             startTime = Time.time;
         }
-
-        public void Stop() => playing = false;
 
         public bool IsAlive(bool withChildren = true)
         {

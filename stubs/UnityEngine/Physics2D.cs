@@ -22,8 +22,7 @@ namespace UnityEngine
         FreezePositionX = 1,
         FreezePositionY = 2,
         FreezePosition = 3,
-        FreezeRotation = 4,
-        FreezeAll = 7
+        FreezeRotation = 4
     }
 
     public enum ForceMode2D
@@ -212,9 +211,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
     }
 
     public static class Physics2D
@@ -224,8 +220,6 @@ namespace UnityEngine
 
         static Collider2D[] LiveColliders() =>
             Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled).ToArray();
-
-        public static Collider2D OverlapPoint(Vector2 point) => OverlapPointAll(point).FirstOrDefault();
 
         public static Collider2D[] OverlapPointAll(Vector2 point) => LiveColliders().Where(c => c.OverlapPoint(point)).ToArray();
 
@@ -357,7 +351,7 @@ namespace UnityEngine
                 return;
             }
             bool trigger = self.isTrigger || other.isTrigger;
-            object arg = trigger ? (object)other : new Collision2D { collider = other, otherCollider = self };
+            object arg = trigger ? (object)other : new Collision2D { collider = other };
             var targets = new List<GameObject> { self.gameObject };
             Rigidbody2D body = self.attachedRigidbody;
             if (body != null && body.gameObject != self.gameObject)

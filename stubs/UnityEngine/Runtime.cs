@@ -71,10 +71,8 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
-        Space = 32,
-        A = 97, D = 100, S = 115, W = 119,
-        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276
+        A = 97, D = 100,
+        RightArrow = 275, LeftArrow = 276
     }
 
     /// <summary>The host sets the mouse and keys; the scripts read them, with the edges seen in the frame after a change.</summary>
