@@ -326,9 +326,6 @@ public static partial class Scenes
         Build.Box(croco, 1.6f, 1).isTrigger = true;
         Build.Body(croco, RigidbodyType2D.Kinematic);
         var mover = croco.AddComponent<ArrowKeyMover>();
-        mover.limitX = true;
-        mover.minX = -7;
-        mover.maxX = 7;
         game.croco = croco.AddComponent<CrocoController>();
         game.croco.Mover = mover;
         game.croco.CrocoHead = Build.Seq("Head", croco.transform, 5, null, 0.6f, -3.2f);

@@ -167,14 +167,12 @@ public static partial class Scenes
             Named(word, flagWords.transform, 0, 0, "picture", "letter", "outline");
         }
         flag.AddComponent<FlagNumberSequence>().FlagWordSequence = flagWords.AddComponent<ObjectSequence>();
-        // Tarzan runs along the bottom, kept inside the screen; the arrows sit below him in the corners.
+        // Tarzan runs along the bottom; the arrows sit below him in the corners.
         ObjectSequence tarzan = Named("Tarzan", null, 0, -3.2f, "stand", "left", "right");
         Build.Box(tarzan.gameObject, 0.8f, 0.8f);
         Build.Body(tarzan.gameObject, RigidbodyType2D.Kinematic);
         var mover = tarzan.gameObject.AddComponent<ArrowKeyMover>();
         mover.speed = 6;
-        mover.limitX = true;
-        mover.maxX = 8.5f;
         GameObject left = Build.Pic("ArrowL", null, -8, -4.5f);
         GameObject right = Build.Pic("ArrowR", null, 8, -4.5f);
         Build.Box(left);

@@ -4,14 +4,11 @@ namespace EduUtils.Characters
 {
     /// <summary>
     /// Moves its object left and right, with the arrow keys or A/D and through moveLeft/moveRight,
-    /// at speed units a second, optionally kept between minX and maxX.
+    /// at speed units a second.
     /// </summary>
     public class ArrowKeyMover : MonoBehaviour
     {
         public float speed = 5f;
-        public bool limitX;
-        public float minX = -8f;
-        public float maxX = 8f;
 
         /// <summary>Moves left by one frame's worth of speed.</summary>
         public void moveLeft()
@@ -39,8 +36,7 @@ namespace EduUtils.Characters
 
         private void Move(float dx)
         {
-            float x = transform.position.x + dx;
-            transform.setX(limitX ? Mathf.Clamp(x, minX, maxX) : x);
+            transform.setX(transform.position.x + dx);
         }
     }
 }
