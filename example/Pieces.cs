@@ -3,7 +3,10 @@ using EduUtils.Interface.VirtualRevista.Areas.Internal;
 using Microsoft.Win32;
 using UnityEngine;
 
-/// <summary>The builders: one a game or standalone piece, named as in jobs.md; the player finds them by name.</summary>
+/// <summary>
+/// The builders: one a game or standalone piece, named as the game's MainGameScript class or the piece is; the player
+/// finds them by name.
+/// </summary>
 public static partial class Scenes
 {
     static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);

@@ -1,7 +1,11 @@
+using System.Linq;
 using EduUtils.Visual;
 using UnityEngine;
 
-/// <summary>The builders of issue 6's games: what each game's scene holds, made in code.</summary>
+/// <summary>
+/// The builders of MatchVocalaOrConsoana, AnimalsRecognitionGame, BananaKingCollector, SignRecognitionGame,
+/// TarzanNameGame and ParrotFeatherGame: games where a child answers by clicking one of a few choices.
+/// </summary>
 public static partial class Scenes
 {
     /// <summary>An ObjectSequence with a box collider, its children named by childName.</summary>
@@ -130,5 +134,60 @@ public static partial class Scenes
         game.falseButton = Build.Solid("false", null, 3, -3);
         game.lifeHUD = Build.Lives(3);
         game.toAsk = 7;
+    }
+
+    public static void ParrotFeatherGame(Player p)
+    {
+        // Five questions; answer 0 of each is the right one.
+        string[] questions = { "sky", "snow", "grass", "sun", "night" };
+        string[][] answers =
+        {
+            new[] { "blue", "red", "black" }, new[] { "white", "green", "brown" }, new[] { "green", "pink", "grey" },
+            new[] { "yellow", "purple", "blue" }, new[] { "black", "white", "orange" }
+        };
+        var game = Build.Obj("ParrotFeatherGame").AddComponent<global::ParrotFeatherGame>();
+        game.lifeHUD = Build.Lives();
+        game.goodFX = Build.Clip("good");
+        game.badFX = Build.Clip("bad");
+        game.toAsk = 5;
+        game.questionsFX = questions.Select(q => Build.Clip("question-" + q, 1)).ToArray();
+        game.answersFX = questions.Select(q => Build.Clip("answer-" + q, 1)).ToArray();
+
+        // The three cards, at the heights the game gives them; it slides them in from the left.
+        float[] heights = { 4.29f, 2.735f, 1.18f };
+        game.variante = new ParrotAnswerQuestion[3];
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject card = Build.Pic("Card" + i, null, -1.94f, heights[i]);
+            Build.Box(card, 3.2f, 1.4f);
+            var variant = card.AddComponent<ParrotAnswerQuestion>();
+            variant.feather = Build.Seq("Feather", card.transform, 3, f => new[] { "Red", "Green", "Blue" }[f] + "Feather", -3, heights[i]);
+            variant.answerSequence = Nest("Answers", card.transform, -1.6f, heights[i], questions, answers);
+            variant.answers = variant.answerSequence.SavedComponents.Cast<ObjectSequence>().ToArray();
+            game.variante[i] = variant;
+        }
+        game.answer = Build.Seq("Question", null, questions.Length, i => questions[i], 5, 4);
+
+        GameObject frame = Build.Pic("Frame", null, -2, -3);
+        game.finalAnswerCadru = frame.GetComponent<SpriteRenderer>();
+        game.finalAnswerWords = Build.Seq("FinalAnswer", frame.transform, questions.Length, i => answers[i][0] + "!", -2, -3);
+        game.flyToTarget = Build.Obj("FlyTo", null, -2, -3).transform;
+
+        Build.Set(game, "roco", Build.Pic("Roco", null, 5, 1).GetComponent<SpriteRenderer>());
+        Build.Set(game, "rocoDefaultSprite", Named("roco"));
+        Build.Set(game, "rocoSadSprite", Named("roco-sad"));
+        Build.Set(game, "rocoHappySprite", Named("roco-happy"));
+        Build.Set(game, "rocoTalkSprites", new[] { Named("roco-talk0"), Named("roco-talk1"), Named("roco-talk2") });
+        Build.Set(game, "tarzanMouthAnimator", Build.Obj("Mouth", null, 5, 0).AddComponent<Animator>());
+        GameObject sound = Build.Pic("Sound", null, 7, -3.5f);
+        Build.Box(sound);
+        Build.Set(game, "soundButton", sound);
+    }
+
+    static Sprite Named(string name)
+    {
+        Sprite sprite = Build.Blank();
+        sprite.name = name;
+        return sprite;
     }
 }

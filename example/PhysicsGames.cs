@@ -6,8 +6,9 @@ using EduUtils.Visual;
 using UnityEngine;
 
 /// <summary>
-/// The builders of issue 10: five games that move by the stand-in's plain physics (gravity, velocity, contacts and no
-/// collision response), so each level is laid out for the bodies to meet what the game needs them to meet.
+/// The builders of five games that move by the stand-in's plain physics (gravity, velocity, contacts, and a dynamic
+/// body pushed out of solid colliders with no bounce and no friction), so each level is laid out for the bodies to
+/// meet what the game needs them to meet.
 /// </summary>
 public static partial class Scenes
 {

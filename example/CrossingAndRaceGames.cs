@@ -4,7 +4,7 @@ using EduUtils.Characters;
 using EduUtils.Visual;
 using UnityEngine;
 
-/// <summary>The builders of issue 9: the bridge, the rocks, the polite signs, the car race and the banana race.</summary>
+/// <summary>The builders of the bridge, the rocks, the polite signs, the car race and the banana race.</summary>
 public static partial class Scenes
 {
     /// <summary>An object sequence whose children are blank pictures with the given names.</summary>
