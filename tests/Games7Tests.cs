@@ -1,29 +1,43 @@
-using System;
 using System.Linq;
-using EduUtils.GameUtil;
 using EduUtils.Visual;
 using UnityEngine;
 using Xunit;
 
 namespace Games7
 {
-    /// <summary>ArrowGame: each character shoots the words of the asked category; the podium ranks the turns.</summary>
-    public class ArrowGameTests : GameTest
+    /// <summary>What the tests of the games where three characters take turns share: starting a character's turn.</summary>
+    public abstract class CharacterTurnGameTest : GameTest
     {
+        readonly string game;
+        readonly float before, after;
+
+        /// <summary>The game, and how long a turn waits before the character is picked and after.</summary>
+        protected CharacterTurnGameTest(string game, float before, float after)
+        {
+            this.game = game;
+            this.before = before;
+            this.after = after;
+        }
+
+        /// <summary>Picks the character once the game lets it, and waits until its turn has begun; starts the game unless p is given.</summary>
+        protected Player Turn(string hero, Player p = null)
+        {
+            p ??= Start(game);
+            p.Wait(before);
+            p.Click(hero);
+            p.Wait(after);
+            return p;
+        }
+    }
+
+    /// <summary>ArrowGame: each character shoots the words of the asked category; the podium ranks the turns.</summary>
+    public class ArrowGameTests : CharacterTurnGameTest
+    {
+        public ArrowGameTests() : base("ArrowGame", 0.8f, 1.3f) { }
+
         static GameObject[] Words(global::ArrowGame game, bool good) => game.wordsOnBoard
             .Where(g => g.gameObject.activeSelf && (g.CurrentChildIndex == game.schema.CurrentChildIndex) == good)
             .Select(g => g.GetCurrentSavedComponent<ObjectSequence>().CurrentChild).ToArray();
-
-        static int Lives() => Player.Find("Lives").GetComponent<LifeHUD>().lifes;
-
-        Player StartTurn(string hero)
-        {
-            Player p = Start("ArrowGame");
-            p.Wait(0.8f);
-            p.Click(hero);
-            p.Wait(1.3f);
-            return p;
-        }
 
         [Fact]
         public void Three_turns_of_the_good_words_win_and_the_podium_ranks_the_turns()
@@ -32,9 +46,7 @@ namespace Games7
             var game = (global::ArrowGame)p.Game;
             foreach (string hero in new[] { "Tiger", "Panda", "Koala" })
             {
-                p.Wait(0.8f);
-                p.Click(hero);
-                p.Wait(1.3f);
+                Turn(hero, p);
                 if (hero == "Tiger")
                 {
                     p.Click(Words(game, false)[0]);
@@ -48,20 +60,20 @@ namespace Games7
             p.Wait(2.1f);
             Assert.Equal(12, Count("good click!"));
             Assert.Equal(new[] { 1, 2, 0 }, game.endScreen.ranks.Select(r => r.CurrentChildIndex));
-            Assert.Equal("die(1)", Log.Last());
+            AssertEnd(1);
             AssertNoExceptions();
         }
 
         [Fact]
         public void A_wrong_word_costs_a_life_once_and_the_round_ends_at_the_last_good_word()
         {
-            Player p = StartTurn("Tiger");
+            Player p = Turn("Tiger");
             var game = (global::ArrowGame)p.Game;
             GameObject bad = Words(game, false)[0];
             p.Click(bad);
             p.Click(bad);
             Assert.Equal(1, Count("bad click!"));
-            Assert.Equal(2, Lives());
+            Assert.Equal(2, Lives(p, "life"));
             GameObject[] good = Words(game, true);
             Assert.Equal(4, good.Length);
             foreach (GameObject word in good.Take(3))
@@ -78,26 +90,19 @@ namespace Games7
         [Fact]
         public void Three_wrong_words_lose()
         {
-            Player p = StartTurn("Tiger");
+            Player p = Turn("Tiger");
             foreach (GameObject word in Words((global::ArrowGame)p.Game, false).Take(3))
             {
                 p.Click(word);
             }
-            Assert.Equal("die(0)", Log.Last());
+            AssertEnd(0);
         }
     }
 
     /// <summary>NufarWordsGame: each character taps the lilies of the heard group; the frog jumps on each right one.</summary>
-    public class NufarWordsGameTests : GameTest
+    public class NufarWordsGameTests : CharacterTurnGameTest
     {
-        Player StartQuestion(string hero, Player p = null)
-        {
-            p ??= Start("NufarWordsGame");
-            p.Wait(1.1f);
-            p.Click(hero);
-            p.Wait(3.2f);
-            return p;
-        }
+        public NufarWordsGameTests() : base("NufarWordsGame", 1.1f, 3.2f) { }
 
         /// <summary>The lilies of the group the voice asked for (as the log tells it), or of the other group.</summary>
         ObjectSequence[] Lilies(Player p, bool good)
@@ -112,7 +117,7 @@ namespace Games7
             Player p = null;
             foreach (string hero in new[] { "Tiger", "Panda", "Koala" })
             {
-                p = StartQuestion(hero, p);
+                p = Turn(hero, p);
                 foreach (ObjectSequence lily in Lilies(p, true))
                 {
                     p.Click(lily.gameObject);
@@ -128,7 +133,7 @@ namespace Games7
         [Fact]
         public void A_wrong_lily_costs_a_life_once_and_a_right_one_is_jumped_on()
         {
-            Player p = StartQuestion("Tiger");
+            Player p = Turn("Tiger");
             var game = (global::NufarWordsGame)p.Game;
             ObjectSequence wrong = Lilies(p, false)[0], right = Lilies(p, true)[0];
             p.Click(wrong.gameObject);
@@ -139,18 +144,18 @@ namespace Games7
             p.Wait(2.2f);
             Assert.Equal(Vector3.zero, right.transform.localScale);
             Assert.Equal(1, Count("sound: good"));
-            Assert.Equal(2, Player.Find("Lives").GetComponent<LifeHUD>().lifes);
+            Assert.Equal(2, Lives(p, "life"));
         }
 
         [Fact]
         public void Three_wrong_lilies_lose()
         {
-            Player p = StartQuestion("Tiger");
+            Player p = Turn("Tiger");
             foreach (ObjectSequence lily in Lilies(p, false).Take(3))
             {
                 p.Click(lily.gameObject);
             }
-            Assert.Equal("die(0)", Log.Last());
+            AssertEnd(0);
         }
 
         [Fact]
@@ -172,21 +177,12 @@ namespace Games7
     }
 
     /// <summary>StoneLetterGame: three characters each clear the stones alternating vowel and consonant.</summary>
-    public class StoneLetterGameTests : GameTest
+    public class StoneLetterGameTests : CharacterTurnGameTest
     {
-        Player StartRound(string hero, Player p = null)
-        {
-            p ??= Start("StoneLetterGame");
-            p.Wait(1.1f);
-            p.Click(hero);
-            p.Wait(2.3f);
-            return p;
-        }
+        public StoneLetterGameTests() : base("StoneLetterGame", 1.1f, 2.3f) { }
 
         static ObjectSequence[] Stones(Player p, int type) =>
             ((global::StoneLetterGame)p.Game).StoneSequence.Where(s => s.gameObject.activeSelf && s.CurrentChildIndex == type).ToArray();
-
-        static int Lives() => Player.Find("Lives").GetComponent<LifeHUD>().lifes;
 
         [Fact]
         public void Three_characters_clear_the_stones_alternating_and_win()
@@ -194,7 +190,7 @@ namespace Games7
             Player p = null;
             foreach (string hero in new[] { "Tiger", "Panda", "Koala" })
             {
-                p = StartRound(hero, p);
+                p = Turn(hero, p);
                 ObjectSequence[] vowels = Stones(p, 0), consonants = Stones(p, 1);
                 for (int i = 0; i < 3; i++)
                 {
@@ -206,14 +202,14 @@ namespace Games7
             p.Wait(2);
             Assert.Equal(new[] { "tiger - 0", "panda - 0", "koala - 0" }, Log.Where(l => l.Contains(" - ")));
             Assert.Equal(18, Count("sound: good"));
-            Assert.Equal("die(1)", Log.Last());
+            AssertEnd(1);
             AssertNoExceptions();
         }
 
         [Fact]
         public void After_a_vowel_a_vowel_is_wrong_once_until_a_consonant_is_taken()
         {
-            Player p = StartRound("Tiger");
+            Player p = Turn("Tiger");
             ObjectSequence[] vowels = Stones(p, 0), consonants = Stones(p, 1);
             var animal = ((global::StoneLetterGame)p.Game).AnimalSequence;
             p.Click(vowels[0].gameObject);
@@ -221,7 +217,7 @@ namespace Games7
             p.Click(vowels[1].gameObject);
             p.Click(vowels[1].gameObject);
             Assert.Equal(1, Count("sound: bad"));
-            Assert.Equal(2, Lives());
+            Assert.Equal(2, Lives(p, "life"));
             p.Click(consonants[0].gameObject);
             p.Click(vowels[1].gameObject);
             Assert.Equal(3, Count("sound: good"));
@@ -231,7 +227,7 @@ namespace Games7
         [Fact]
         public void Three_wrong_stones_lose()
         {
-            Player p = StartRound("Tiger");
+            Player p = Turn("Tiger");
             ObjectSequence[] vowels = Stones(p, 0), consonants = Stones(p, 1);
             p.Click(vowels[0].gameObject);
             p.Click(vowels[1].gameObject);
@@ -239,13 +235,15 @@ namespace Games7
             p.Click(consonants[0].gameObject);
             p.Click(consonants[1].gameObject);
             Assert.Equal(3, Count("sound: bad"));
-            Assert.Equal("die(0)", Log.Last());
+            AssertEnd(0);
         }
     }
 
     /// <summary>WordsGroupdDetector: each animal crosses the river on the logs of the asked group while hedgehogs roll.</summary>
-    public class WordsGroupdDetectorTests : GameTest
+    public class WordsGroupdDetectorTests : CharacterTurnGameTest
     {
+        public WordsGroupdDetectorTests() : base("WordsGroupdDetector", 0, 0) { }
+
         /// <summary>The log of the open row that shows the asked group, or the other one.</summary>
         static ObjectSequence LogOf(Player p, bool good)
         {
@@ -254,23 +252,13 @@ namespace Games7
                 && (l.CurrentChildIndex == game.WordGroups.CurrentChildIndex) == good);
         }
 
-        static int Lives() => Player.Find("Lives").GetComponent<LifeHUD>().lifes;
-
-        static void WaitFor(Player p, Func<bool> condition)
-        {
-            while (!condition())
-            {
-                p.Wait(Player.FrameTime);
-            }
-        }
-
         /// <summary>Hops to the open row's good log, waiting first (as a careful child would) until the lane's hedgehog is far off.</summary>
         static void Hop(Player p, int row)
         {
             if (row > 0)
             {
                 Transform hedgehog = ((global::WordsGroupdDetector)p.Game).Hedgehogs[row - 1];
-                WaitFor(p, () => Mathf.Abs(hedgehog.position.x) > 6.5f);
+                WaitUntil(p, () => Mathf.Abs(hedgehog.position.x) > 6.5f);
             }
             p.Click(LogOf(p, true).gameObject);
             p.Wait(1.1f);
@@ -279,10 +267,10 @@ namespace Games7
         [Fact]
         public void Three_animals_cross_on_the_asked_group_and_the_podium_ends_won()
         {
-            Player p = Start("WordsGroupdDetector");
+            Player p = null;
             foreach (string hero in new[] { "Tiger", "Panda", "Koala" })
             {
-                p.Click(hero);
+                p = Turn(hero, p);
                 for (int row = 0; row < 4; row++)
                 {
                     Hop(p, row);
@@ -292,50 +280,47 @@ namespace Games7
             p.Wait(1);
             Assert.Equal(12, Count("Good!"));
             Assert.Equal(3, Log.Count(l => l.Contains("a terminat in") && l.EndsWith("de 0 ori")));
-            Assert.Equal("die(1)", Log.Last());
+            AssertEnd(1);
             AssertNoExceptions();
         }
 
         [Fact]
         public void Every_log_shows_a_word_of_its_group_and_a_wrong_one_costs_a_life_once()
         {
-            Player p = Start("WordsGroupdDetector");
-            p.Click("Tiger");
+            Player p = Turn("Tiger");
             Assert.All(((global::WordsGroupdDetector)p.Game).LogsWordsSequence,
                 l => Assert.NotNull(l.GetCurrentSavedComponent<ObjectSequence>().CurrentChild));
             ObjectSequence wrong = LogOf(p, false);
             p.Click(wrong.gameObject);
             p.Click(wrong.gameObject);
             Assert.Equal(1, Count("Bad!"));
-            Assert.Equal(2, Lives());
+            Assert.Equal(2, Lives(p, "life"));
             Assert.Equal(1, Player.Find("tiger").GetComponent<PodiumStatistics>().failures);
         }
 
         [Fact]
         public void A_hedgehog_costs_a_life_only_when_it_meets_the_character_mid_hop()
         {
-            Player p = Start("WordsGroupdDetector");
+            Player p = Turn("Tiger");
             var game = (global::WordsGroupdDetector)p.Game;
-            p.Click("Tiger");
             Hop(p, 0);
             Transform hedgehog = game.Hedgehogs[0];
             float rest = game.Character.position.x;
             // It rolls right below the character standing on its log.
-            WaitFor(p, () => Mathf.Abs(hedgehog.position.x - rest) < 0.3f);
+            WaitUntil(p, () => Mathf.Abs(hedgehog.position.x - rest) < 0.3f);
             float mid = (rest + LogOf(p, true).transform.position.x) / 2;
-            WaitFor(p, () => Mathf.Abs(hedgehog.position.x - mid) < 0.3f);
+            WaitUntil(p, () => Mathf.Abs(hedgehog.position.x - mid) < 0.3f);
             Assert.False(Logged("Hit!!!"));
             p.Click(LogOf(p, true).gameObject);
             p.Wait(1.1f);
             Assert.Equal(1, Count("Hit!!!"));
-            Assert.Equal(2, Lives());
+            Assert.Equal(2, Lives(p, "life"));
         }
 
         [Fact]
         public void Wrong_logs_in_three_rows_lose()
         {
-            Player p = Start("WordsGroupdDetector");
-            p.Click("Tiger");
+            Player p = Turn("Tiger");
             for (int row = 0; row < 3; row++)
             {
                 p.Click(LogOf(p, false).gameObject);
@@ -344,7 +329,7 @@ namespace Games7
                     Hop(p, row);
                 }
             }
-            Assert.Equal("die(0)", Log.Last());
+            AssertEnd(0);
         }
     }
 
@@ -353,8 +338,6 @@ namespace Games7
     {
         static ParrotAnswerQuestion[] Cards(Player p, bool right) => ((global::ParrotFeatherGame)p.Game).variante
             .Where(v => (v.answers[v.answerSequence.CurrentChildIndex].CurrentChildIndex == 0) == right).ToArray();
-
-        static int Lives() => Player.Find("Lives").GetComponent<LifeHUD>().lifes;
 
         [Fact]
         public void Five_right_cards_win()
@@ -368,7 +351,7 @@ namespace Games7
             }
             Assert.Equal(5, Count("good click"));
             Assert.Equal(5, Log.Where(l => l.StartsWith("sound: answer-")).Distinct().Count());
-            Assert.Equal("die(1)", Log.Last());
+            AssertEnd(1);
             AssertNoExceptions();
         }
 
@@ -381,7 +364,7 @@ namespace Games7
             p.Click(wrong.gameObject);
             p.Click(wrong.gameObject);
             Assert.Equal(1, Count("bad click!"));
-            Assert.Equal(2, Lives());
+            Assert.Equal(2, Lives(p, "lifeHUD"));
             p.Wait(1);
             Assert.Equal(-17.29f, wrong.transform.position.x, 2);
             p.Click(Cards(p, true)[0].gameObject);
@@ -400,7 +383,7 @@ namespace Games7
             p.Click(Cards(p, true)[0].gameObject);
             p.Wait(5.2f);
             p.Click(Cards(p, false)[0].gameObject);
-            Assert.Equal("die(0)", Log.Last());
+            AssertEnd(0);
         }
 
         [Fact]

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using EduUtils.GameUtil;
 using EduUtils.Visual;
 using Scripts.Games.cap5.Game3;
 using UnityEngine;
@@ -12,8 +11,6 @@ namespace Games8
     public class SpiderHangmanTests : GameTest
     {
         static string Word(Player p) => Build.Get<ObjectSequence>(p.Game, "picture").CurrentChild.name;
-
-        static int Lives(Player p) => Build.Get<LifeHUD>(p.Game, "lifeHUD").lifes;
 
         /// <summary>Clicks a floating ball that shows the letter, once one is on screen; then lets the spider work.</summary>
         static void ClickLetter(Player p, string letter, float then = 0)
@@ -53,7 +50,7 @@ namespace Games8
                 }
                 p.Wait(30);
             }
-            Assert.Equal("die(1)", Log.Last());
+            AssertEnd(1);
             Assert.Equal(spelled.Sum(w => w.Length), Count("good click"));
             Assert.Equal(2, Count("Word done!"));
             AssertNoExceptions();
@@ -80,12 +77,12 @@ namespace Games8
             string[] wrong = Wrong(p);
             ClickLetter(p, wrong[0]);
             ClickLetter(p, wrong[0]);
-            Assert.Equal(2, Lives(p));
+            Assert.Equal(2, Lives(p, "lifeHUD"));
             Assert.Equal(1, Count("bad click"));
             ClickLetter(p, wrong[1]);
             Assert.Null(p.Game.DieStatus);
             ClickLetter(p, wrong[2]);
-            Assert.Equal("die(0)", Log.Last());
+            AssertEnd(0);
         }
     }
 
@@ -104,8 +101,6 @@ namespace Games8
 
         static string[] WrongSyllables(Player p) => Top().Select(Syllable).Where(s => s != Syllable(Asked(p))).ToArray();
 
-        static int Lives(Player p) => Build.Get<LifeHUD>(p.Game, "lifeHUD").lifes;
-
         [Fact]
         public void Rebuilding_three_words_wins()
         {
@@ -121,7 +116,7 @@ namespace Games8
                 }
                 p.Wait(5);
             }
-            Assert.Equal("die(1)", Log.Last());
+            AssertEnd(1);
             Assert.Equal(3, Count("word done!"));
             Assert.Equal(0, Count("bad click!"));
             AssertNoExceptions();
@@ -136,11 +131,11 @@ namespace Games8
             string wrong = WrongSyllables(p).First(s => s != Syllable(Build.Get<List<Coconut>>(p.Game, "bottomNuts")[1]));
             p.Execute("nut " + wrong);
             p.Execute("nut " + wrong);
-            Assert.Equal(2, Lives(p));
+            Assert.Equal(2, Lives(p, "lifeHUD"));
             p.Execute("nut " + Syllable(Asked(p)));
             p.Wait(0.5f);
             p.Execute("nut " + wrong);
-            Assert.Equal(1, Lives(p));
+            Assert.Equal(1, Lives(p, "lifeHUD"));
             Assert.Equal(2, Count("bad click!"));
         }
 
@@ -154,7 +149,7 @@ namespace Games8
             {
                 p.Execute("nut " + wrong);
             }
-            Assert.Equal("die(0)", Log.Last());
+            AssertEnd(0);
         }
 
         [Fact]
@@ -177,8 +172,6 @@ namespace Games8
 
         static GameObject[] InOrder(Player p) => ((PlayingWithWordsGame)p.Game).Platforms.OrderBy(Picture).ToArray();
 
-        static int Lives(Player p) => ((PlayingWithWordsGame)p.Game).lifeHud.lifes;
-
         [Fact]
         public void Two_rounds_in_ascending_order_win_and_fill_the_slots_in_order()
         {
@@ -196,7 +189,7 @@ namespace Games8
                 Assert.Equal(pictures, game.TopWordsSequence.Select(s => s.CurrentChildIndex));
                 p.Wait(2);
             }
-            Assert.Equal("die(1)", Log.Last());
+            AssertEnd(1);
             Assert.Equal(10, Count("Good!"));
             AssertNoExceptions();
         }
@@ -215,14 +208,14 @@ namespace Games8
                 p.Frame();
             }
             Assert.Equal(game.Tongue, game.Licurici.parent);
-            Assert.Equal(3, Lives(p));
+            Assert.Equal(3, Lives(p, "lifeHud"));
             p.Wait(3);
-            Assert.Equal(2, Lives(p));
+            Assert.Equal(2, Lives(p, "lifeHud"));
             Assert.Null(game.Licurici.parent);
             Assert.Equal(home, game.Licurici.position);
             p.Click(wrong);
             p.Wait(6);
-            Assert.Equal(2, Lives(p));
+            Assert.Equal(2, Lives(p, "lifeHud"));
             Assert.Equal(1, Count("Bad!"));
             AssertNoExceptions();
         }
@@ -237,15 +230,13 @@ namespace Games8
                 p.Click(wrong);
                 p.Wait(6);
             }
-            Assert.Equal("die(0)", Log.Last());
+            AssertEnd(0);
         }
     }
 
     /// <summary>Word chain: the holder with GoodAnswer, three steps a set.</summary>
     public class FazanTests : GameTest
     {
-        static int Lives(Player p) => Build.Get<LifeHUD>(p.Game, "lifeHud").lifes;
-
         [Fact]
         public void Three_good_answers_in_each_of_two_sets_win()
         {
@@ -255,7 +246,7 @@ namespace Games8
                 p.Execute("click GoodAnswer");
                 p.Wait(i % 3 == 2 ? 4 : 1);
             }
-            Assert.Equal("die(1)", Log.Last());
+            AssertEnd(1);
             Assert.Equal(6, Count("Good Answer"));
             AssertNoExceptions();
         }
@@ -279,16 +270,16 @@ namespace Games8
             Player p = Start("FazanGame");
             p.Execute("click BadAnswer");
             p.Execute("click BadAnswer");
-            Assert.Equal(2, Lives(p));
+            Assert.Equal(2, Lives(p, "lifeHud"));
             Assert.Equal(1, Count("sound: bad"));
             p.Execute("click GoodAnswer");
             p.Wait(1);
             p.Execute("click BadAnswer");
-            Assert.Equal(1, Lives(p));
+            Assert.Equal(1, Lives(p, "lifeHud"));
             p.Execute("click GoodAnswer");
             p.Wait(1);
             p.Execute("click BadAnswer");
-            Assert.Equal("die(0)", Log.Last());
+            AssertEnd(0);
         }
     }
 
@@ -305,8 +296,6 @@ namespace Games8
 
         static int State(Flower f) => f.transform.Find("State").GetComponent<ObjectSequence>().CurrentChildIndex;
 
-        static int Lives(Player p) => Build.Get<LifeHUD>(p.Game, "lifeHUD").lifes;
-
         [Fact]
         public void Checking_the_bees_group_every_round_wins()
         {
@@ -320,7 +309,7 @@ namespace Games8
                 p.Wait(4);
             }
             Assert.Equal(4, asked.Count);
-            Assert.Equal("die(1)", Log.Last());
+            AssertEnd(1);
             Assert.Equal(4, Count("Correct"));
             AssertNoExceptions();
         }
@@ -347,17 +336,17 @@ namespace Games8
             Flower right = Flowers(p).First(f => f.GroupSequence.CurrentChildIndex == BeeGroup(p));
             Check(p, false);
             Flower wilted = Flowers(p).First(f => !f.CanClick);
-            Assert.Equal(2, Lives(p));
+            Assert.Equal(2, Lives(p, "lifeHUD"));
             Assert.Equal(2, State(wilted));
             Assert.False(wilted.transform.Find("Check" + (System.Array.IndexOf(Flowers(p), wilted) + 1)).gameObject.activeSelf);
             Check(p, false);
-            Assert.Equal(1, Lives(p));
+            Assert.Equal(1, Lives(p, "lifeHUD"));
             Assert.Equal("Correct", Log.Last(l => !l.StartsWith("sound")));
             p.Wait(2.2f);
             Assert.Equal(1, State(right));
             p.Wait(2);
             Check(p, false);
-            Assert.Equal("die(0)", Log.Last());
+            AssertEnd(0);
         }
     }
 }

@@ -1,20 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
 using EduUtils.Events;
-using EduUtils.GameUtil;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
 namespace Games9
 {
-    /// <summary>What the games of issue 9 share in their tests: the lives left.</summary>
-    public abstract class Games9Test : GameTest
-    {
-        protected static int LivesLeft => Object.FindObjectsOfType<LifeHUD>().Single().lifes;
-    }
-
-    public class BridgeWordsManagerTests : Games9Test
+    public class BridgeWordsManagerTests : GameTest
     {
         /// <summary>The boards that still carry words; the lowest of their rows is the one to cross.</summary>
         static BridgeBoardWords[] Open() =>
@@ -43,7 +36,7 @@ namespace Games9
                 p.Click(Board(true));
             }
             Assert.Equal(9, Lines("good"));
-            Assert.Contains("die(1)", Log);
+            AssertEnd(1);
             Assert.Equal(0, Lines("bad"));
             AssertNoExceptions();
         }
@@ -61,7 +54,7 @@ namespace Games9
             p.Click(wrong);
             p.Click(wrong);
             Assert.Equal(1, Lines("bad"));
-            Assert.Equal(2, LivesLeft);
+            Assert.Equal(2, Lives(p, "life"));
             GameObject right = Board(true);
             p.Click(right);
             Assert.Equal(1, Lines("good"));
@@ -84,11 +77,11 @@ namespace Games9
             }
             Assert.Equal(3, Lines("bad"));
             Assert.Equal(2, Lines("good"));
-            Assert.Contains("die(0)", Log);
+            AssertEnd(0);
         }
     }
 
-    public class RockWordsManagerTests : Games9Test
+    public class RockWordsManagerTests : GameTest
     {
         static bool Shown(string word) => Object.FindObjectsOfType<MouseEventSystem>().Any(m => m.name == word);
 
@@ -111,7 +104,7 @@ namespace Games9
                 p.Wait(1.5f);
             }
             Assert.Equal(12, Lines("good"));
-            Assert.Contains("die(1)", Log);
+            AssertEnd(1);
             Assert.Equal("idle_tarzan", Player.Find("Tarzan").GetComponent<Animator>().CurrentState);
             AssertNoExceptions();
         }
@@ -127,7 +120,7 @@ namespace Games9
             p.Click("2_2");
             p.Click("2_2");
             Assert.Equal(1, Lines("bad"));
-            Assert.Equal(2, LivesLeft);
+            Assert.Equal(2, Lives(p, "life"));
             Assert.Equal("bad_tarzan", Player.Find("Tarzan").GetComponent<Animator>().CurrentState);
             p.Click("2_1");
             Assert.Equal(2, Lines("good"));
@@ -153,12 +146,12 @@ namespace Games9
                 }
             }
             Assert.Equal(3, Lines("bad"));
-            Assert.Equal(0, LivesLeft);
-            Assert.Contains("die(0)", Log);
+            Assert.Equal(0, Lives(p, "life"));
+            AssertEnd(0);
         }
     }
 
-    public class TarzanPoliteSentencesGameTests : Games9Test
+    public class TarzanPoliteSentencesGameTests : GameTest
     {
         static Pancart[] Signs(bool polite) => Object.FindObjectsOfType<Pancart>()
             .Where(s => s.State == Pancart.PancartState.UNCHECKED && s.PancartSeqeunce.CurrentChildIndex < 10 == polite).ToArray();
@@ -178,7 +171,7 @@ namespace Games9
             }
             Assert.Equal(10, Lines("Good sentence"));
             Assert.Equal(0, Lines("Bad sentence"));
-            Assert.Contains("die(1)", Log);
+            AssertEnd(1);
             AssertNoExceptions();
         }
 
@@ -190,7 +183,7 @@ namespace Games9
             p.Click(rude.gameObject);
             p.Click(rude.gameObject);
             Assert.Equal(1, Lines("Bad sentence"));
-            Assert.Equal(2, LivesLeft);
+            Assert.Equal(2, Lives(p, "lifeHud"));
             Assert.Equal(Pancart.PancartState.BAD, rude.State);
             Pancart[] polite = Signs(true);
             foreach (Pancart sign in polite.Skip(1))
@@ -234,11 +227,11 @@ namespace Games9
                 p.Wait(3.3f);
             }
             Assert.Equal(3, Lines("Bad sentence"));
-            Assert.Contains("die(0)", Log);
+            AssertEnd(0);
         }
     }
 
-    public class TarzanRaceGameTests : Games9Test
+    public class TarzanRaceGameTests : GameTest
     {
         static GameObject[] Stones() => Object.FindObjectsOfType<SequenceMouseEvent>().Select(s => s.gameObject).ToArray();
 
@@ -260,8 +253,8 @@ namespace Games9
             Assert.Equal(tapped, Lines("sound: good"));
             Assert.Equal(new[] { "1", "2", "3", "4" }, Log.Where(l => l.Length == 1));
             Assert.Equal(0, Lines("sound: bad"));
-            Assert.Equal(3, LivesLeft);
-            Assert.Contains("die(1)", Log);
+            Assert.Equal(3, Lives(p, "life"));
+            AssertEnd(1);
             AssertNoExceptions();
         }
 
@@ -273,15 +266,15 @@ namespace Games9
             {
                 p.Wait(0.1f);
             }
-            Assert.Equal(2, LivesLeft);
+            Assert.Equal(2, Lives(p, "life"));
             p.Wait(40);
             Assert.Equal(3, Lines("sound: bad"));
             Assert.Contains("END GAME BAD!", Log);
-            Assert.Contains("die(0)", Log);
+            AssertEnd(0);
         }
     }
 
-    public class BananaRaceGameTests : Games9Test
+    public class BananaRaceGameTests : GameTest
     {
         static BananaRaceGame Game => Object.FindObjectsOfType<BananaRaceGame>().Single();
 
@@ -339,8 +332,8 @@ namespace Games9
                 Step(p, true);
             }
             Assert.Equal(3, Lines("Goood job!"));
-            Assert.Equal(3, LivesLeft);
-            Assert.Contains("die(1)", Log);
+            Assert.Equal(3, Lives(p, "lifeHUD"));
+            AssertEnd(1);
             AssertNoExceptions();
         }
 
@@ -348,11 +341,11 @@ namespace Games9
         public void A_wrong_flag_costs_one_life_and_the_round_goes_on()
         {
             Player p = Start("BananaRaceGame");
-            while (LivesLeft == 3 && Time.time < 20)
+            while (Lives(p, "lifeHUD") == 3 && Time.time < 20)
             {
                 Step(p, false);
             }
-            Assert.Equal(2, LivesLeft);
+            Assert.Equal(2, Lives(p, "lifeHUD"));
             Assert.Equal(1, Lines("sound: bad"));
             Assert.Contains("Has good flags", Log);
             Assert.False(Logged("No more good flags"));
@@ -365,8 +358,8 @@ namespace Games9
             RunTo(p, 8.5f);
             p.Wait(60);
             Assert.Equal(3, Lines("Bad...you have not collected any good flag!"));
-            Assert.Equal(0, LivesLeft);
-            Assert.Contains("die(0)", Log);
+            Assert.Equal(0, Lives(p, "lifeHUD"));
+            AssertEnd(0);
         }
 
         [Fact]
