@@ -382,20 +382,16 @@ namespace Games6
         public void A_wrong_answer_costs_one_life_and_still_counts_as_a_question()
         {
             Player p = Start("TarzanNameGame");
+            // With one question to ask, the game ends won after the wrong answer to it.
+            ((global::TarzanNameGame)p.Game).toAsk = 1;
             p.Wait(1.5f);
             p.Click(Answer(false));
             p.Click(Answer(false));
             Assert.Equal(1, Count("bad click"));
             Assert.Equal(2, Lives(p, "lifeHUD"));
-            for (int i = 0; i < 6; i++)
-            {
-                p.Wait(1);
-                WaitUntil(p, () => Mouth(p) == "idle");
-                p.Click(Answer());
-            }
             p.Wait(1);
             AssertEnd(1);
-            Assert.Equal(7, Count("asking for"));
+            Assert.Equal(1, Count("asking for"));
         }
 
         [Fact]
