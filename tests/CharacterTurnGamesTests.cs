@@ -3,9 +3,12 @@ using EduUtils.Visual;
 using UnityEngine;
 using Xunit;
 
-namespace Games7
+namespace CharacterTurnGames
 {
-    /// <summary>What the tests of the games where three characters take turns share: starting a character's turn.</summary>
+    /// <summary>
+    /// Base of the tests of the games where three characters take turns and a podium ranks them (ArrowGame, NufarWordsGame,
+    /// StoneLetterGame, WordsGroupdDetector): starting a character's turn.
+    /// </summary>
     public abstract class CharacterTurnGameTest : GameTest
     {
         readonly string game;
@@ -330,73 +333,6 @@ namespace Games7
                 }
             }
             AssertEnd(0);
-        }
-    }
-
-    /// <summary>ParrotFeatherGame: after the spoken question, the child clicks the right one of three answer cards.</summary>
-    public class ParrotFeatherGameTests : GameTest
-    {
-        static ParrotAnswerQuestion[] Cards(Player p, bool right) => ((global::ParrotFeatherGame)p.Game).variante
-            .Where(v => (v.answers[v.answerSequence.CurrentChildIndex].CurrentChildIndex == 0) == right).ToArray();
-
-        [Fact]
-        public void Five_right_cards_win()
-        {
-            Player p = Start("ParrotFeatherGame");
-            for (int i = 0; i < 5; i++)
-            {
-                p.Wait(1.1f);
-                p.Click(Cards(p, true)[0].gameObject);
-                p.Wait(4.1f);
-            }
-            Assert.Equal(5, Count("good click"));
-            Assert.Equal(5, Log.Where(l => l.StartsWith("sound: answer-")).Distinct().Count());
-            AssertEnd(1);
-            AssertNoExceptions();
-        }
-
-        [Fact]
-        public void A_wrong_card_leaves_and_costs_a_life_once()
-        {
-            Player p = Start("ParrotFeatherGame");
-            p.Wait(1.1f);
-            ParrotAnswerQuestion wrong = Cards(p, false)[0];
-            p.Click(wrong.gameObject);
-            p.Click(wrong.gameObject);
-            Assert.Equal(1, Count("bad click!"));
-            Assert.Equal(2, Lives(p, "lifeHUD"));
-            p.Wait(1);
-            Assert.Equal(-17.29f, wrong.transform.position.x, 2);
-            p.Click(Cards(p, true)[0].gameObject);
-            Assert.Equal(1, Count("good click"));
-        }
-
-        [Fact]
-        public void Three_wrong_cards_lose()
-        {
-            Player p = Start("ParrotFeatherGame");
-            p.Wait(1.1f);
-            foreach (ParrotAnswerQuestion card in Cards(p, false))
-            {
-                p.Click(card.gameObject);
-            }
-            p.Click(Cards(p, true)[0].gameObject);
-            p.Wait(5.2f);
-            p.Click(Cards(p, false)[0].gameObject);
-            AssertEnd(0);
-        }
-
-        [Fact]
-        public void The_sound_button_replays_the_answer_once_it_has_ended()
-        {
-            Player p = Start("ParrotFeatherGame");
-            p.Wait(1.1f);
-            string answer = Log.Last(l => l.StartsWith("sound: answer-"));
-            p.Click("Sound");
-            Assert.Equal(1, Count(answer));
-            p.Wait(1);
-            p.Click("Sound");
-            Assert.Equal(2, Count(answer));
         }
     }
 }

@@ -5,7 +5,9 @@ using Scripts.Games.cap5.Game3;
 using UnityEngine;
 using Xunit;
 
-namespace Games8
+// The games where a child spells, rebuilds, orders, chains or sorts words: SpiderHangman, CoconutSylable,
+// PlayingWithWords, Fazan, FlowersHappy.
+namespace WordGames
 {
     /// <summary>Spider: the letters of the pictured word, carried one at a time to their slots.</summary>
     public class SpiderHangmanTests : GameTest

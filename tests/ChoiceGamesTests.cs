@@ -6,16 +6,19 @@ using EduUtils.Visual;
 using UnityEngine;
 using Xunit;
 
-namespace Games6
+namespace ChoiceGames
 {
-    /// <summary>What the tests of issue 6's games share: whether the game takes clicks.</summary>
-    public abstract class Games6Test : GameTest
+    /// <summary>
+    /// Base of the tests of the games where a child answers by clicking one of a few choices (a box, an animal, a tree, a sign,
+    /// true or false, an answer card): whether the game takes clicks.
+    /// </summary>
+    public abstract class ChoiceGameTest : GameTest
     {
         protected static bool CanClick(Player p) => Build.Get<bool>(p.Game, "canClick");
     }
 
     /// <summary>A letter rises; the vowel box takes children 0 to 7, the consonant box the rest.</summary>
-    public class MatchVocalaOrConsoanaTests : Games6Test
+    public class MatchVocalaOrConsoanaTests : ChoiceGameTest
     {
         static ObjectSequence Letter(Player p) => ((global::MatchVocalaOrConsoana)p.Game).letter;
 
@@ -86,7 +89,7 @@ namespace Games6
     }
 
     /// <summary>Sentence n describes animal n; the slot showing it is the right one.</summary>
-    public class AnimalsRecognitionGameTests : Games6Test
+    public class AnimalsRecognitionGameTests : ChoiceGameTest
     {
         static global::AnimalsRecognitionGame Game(Player p) => (global::AnimalsRecognitionGame)p.Game;
 
@@ -168,7 +171,7 @@ namespace Games6
     }
 
     /// <summary>The tree whose sign shows the logged good sentence sends the banana to the basket.</summary>
-    public class BananaKingCollectorTests : Games6Test
+    public class BananaKingCollectorTests : ChoiceGameTest
     {
         static global::BananaKingCollector Game(Player p) => (global::BananaKingCollector)p.Game;
 
@@ -236,7 +239,7 @@ namespace Games6
     }
 
     /// <summary>The sentence plays; its end sign (? ! .) is the answer once it has ended.</summary>
-    public class SignRecognitionGameTests : Games6Test
+    public class SignRecognitionGameTests : ChoiceGameTest
     {
         /// <summary>The sign the child heard (the sound line of the sentence played last), or the wrong-th sign after it.</summary>
         string Heard(Player p, int wrong = 0)
@@ -323,7 +326,7 @@ namespace Games6
     }
 
     /// <summary>A name plays; true for names 0 to 7, false for the rest; toAsk questions end the game.</summary>
-    public class TarzanNameGameTests : Games6Test
+    public class TarzanNameGameTests : ChoiceGameTest
     {
         /// <summary>The right (or wrong) answer to the name asked last.</summary>
         string Answer(bool right = true) => Log.Last(l => l.StartsWith("asking for")).EndsWith("correct") == right ? "true" : "false";
@@ -407,6 +410,73 @@ namespace Games6
             p.Frame();
             AssertEnd(0);
             Assert.True(Logged("End game Bad"));
+        }
+    }
+
+    /// <summary>ParrotFeatherGame: after the spoken question, the child clicks the right one of three answer cards.</summary>
+    public class ParrotFeatherGameTests : ChoiceGameTest
+    {
+        static ParrotAnswerQuestion[] Cards(Player p, bool right) => ((global::ParrotFeatherGame)p.Game).variante
+            .Where(v => (v.answers[v.answerSequence.CurrentChildIndex].CurrentChildIndex == 0) == right).ToArray();
+
+        [Fact]
+        public void Five_right_cards_win()
+        {
+            Player p = Start("ParrotFeatherGame");
+            for (int i = 0; i < 5; i++)
+            {
+                p.Wait(1.1f);
+                p.Click(Cards(p, true)[0].gameObject);
+                p.Wait(4.1f);
+            }
+            Assert.Equal(5, Count("good click"));
+            Assert.Equal(5, Log.Where(l => l.StartsWith("sound: answer-")).Distinct().Count());
+            AssertEnd(1);
+            AssertNoExceptions();
+        }
+
+        [Fact]
+        public void A_wrong_card_leaves_and_costs_a_life_once()
+        {
+            Player p = Start("ParrotFeatherGame");
+            p.Wait(1.1f);
+            ParrotAnswerQuestion wrong = Cards(p, false)[0];
+            p.Click(wrong.gameObject);
+            p.Click(wrong.gameObject);
+            Assert.Equal(1, Count("bad click!"));
+            Assert.Equal(2, Lives(p, "lifeHUD"));
+            p.Wait(1);
+            Assert.Equal(-17.29f, wrong.transform.position.x, 2);
+            p.Click(Cards(p, true)[0].gameObject);
+            Assert.Equal(1, Count("good click"));
+        }
+
+        [Fact]
+        public void Three_wrong_cards_lose()
+        {
+            Player p = Start("ParrotFeatherGame");
+            p.Wait(1.1f);
+            foreach (ParrotAnswerQuestion card in Cards(p, false))
+            {
+                p.Click(card.gameObject);
+            }
+            p.Click(Cards(p, true)[0].gameObject);
+            p.Wait(5.2f);
+            p.Click(Cards(p, false)[0].gameObject);
+            AssertEnd(0);
+        }
+
+        [Fact]
+        public void The_sound_button_replays_the_answer_once_it_has_ended()
+        {
+            Player p = Start("ParrotFeatherGame");
+            p.Wait(1.1f);
+            string answer = Log.Last(l => l.StartsWith("sound: answer-"));
+            p.Click("Sound");
+            Assert.Equal(1, Count(answer));
+            p.Wait(1);
+            p.Click("Sound");
+            Assert.Equal(2, Count(answer));
         }
     }
 }

@@ -5,7 +5,9 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-namespace Games9
+// The games where Tarzan crosses row by row on the right words or signs (bridge, rocks, polite signs) or races
+// (car race, banana race).
+namespace CrossingAndRaceGames
 {
     public class BridgeWordsManagerTests : GameTest
     {

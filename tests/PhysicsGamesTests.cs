@@ -5,20 +5,21 @@ using EduUtils.Visual;
 using UnityEngine;
 using Xunit;
 
-namespace Games10
+namespace PhysicsGames
 {
-    /// <summary>What the tests of issue 10's games share: reading what is on screen.</summary>
-    public abstract class Games10Test : GameTest
+    /// <summary>
+    /// Base of the tests of the games that move things by physics (bounce, fly, fall, shoot: HappyParrot, Hedgehod,
+    /// SquirrelPuzzle, PaintBall, FlappyCrocodile): reading what is on screen.
+    /// </summary>
+    public abstract class PhysicsGameTest : GameTest
     {
         protected static Vector3 At(string name) => Player.Find(name).transform.position;
 
         protected static bool Shown(string name) => UnityEngine.Object.FindObjectsOfType<GameObject>().Any(go => go.name == name);
-
-
     }
 
     /// <summary>Bounce on the board, the fan blows the parrot into the chain, the bomb clears the spikes, a swipe drops it.</summary>
-    public class HappyParrotTests : Games10Test
+    public class HappyParrotTests : PhysicsGameTest
     {
         /// <summary>Clicks the fan as the parrot rises from a bounce, and waits until the chain has carried it over the spikes.</summary>
         void BlowIntoChain(Player p)
@@ -110,7 +111,7 @@ namespace Games10
     }
 
     /// <summary>The hedgehog flies the dotted curve: level 0's gate directly, level 1's off the trampoline.</summary>
-    public class HedgehodTests : Games10Test
+    public class HedgehodTests : PhysicsGameTest
     {
         static void Shoot(Player p, float x, float y, float wait = 2.5f)
         {
@@ -198,7 +199,7 @@ namespace Games10
     }
 
     /// <summary>Start drops the characters onto the lines drawn under them; with no line the squirrel falls in the mud.</summary>
-    public class SquirrelPuzzleTests : Games10Test
+    public class SquirrelPuzzleTests : PhysicsGameTest
     {
         static void Drag(Player p, params float[] xy)
         {
@@ -302,7 +303,7 @@ namespace Games10
     }
 
     /// <summary>The gun fires at the clicked box; a box shows a good word when its word group is "good".</summary>
-    public class PaintBallTests : Games10Test
+    public class PaintBallTests : PhysicsGameTest
     {
         static Transform[] Boxes(Player p) => ((global::PaintBallMain)p.Game).Boxes;
 
@@ -378,7 +379,7 @@ namespace Games10
     }
 
     /// <summary>Sky objects 0 to 5 stand at x = -4, 4, -2.5, 5.5, -5.5, 2.5 and reach the crocodile every 3 s from 3.4 s on.</summary>
-    public class FlappyCrocodileTests : Games10Test
+    public class FlappyCrocodileTests : PhysicsGameTest
     {
         static readonly float[] Xs = { -4, 4, -2.5f, 5.5f, -5.5f, 2.5f };
 
