@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the host's player loop. Not a Unity API: the example player and the tests
-// drive the scripts through it (LoadScene, Frame, Run), as the Unity player would.
+// drive the scripts through it (LoadScene, Frame), as the Unity player would.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -76,15 +76,6 @@ namespace UnityEngine
             foreach (GameObject root in objects.Where(o => o.transform.parent == null).ToArray())
             {
                 Activate(root);
-            }
-        }
-
-        /// <summary>Runs frames of 1/60 s until that much game time has passed.</summary>
-        public static void Run(float seconds)
-        {
-            for (float end = Time.time + seconds - 1e-4f; Time.time < end;)
-            {
-                Frame();
             }
         }
 
