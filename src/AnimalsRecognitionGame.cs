@@ -222,8 +222,9 @@ public class AnimalsRecognitionGame : MainGameScript
             float MoveAnimalDelay = 0.5f;
             Cadru.transform.DOMoveY(6.8f, 0.5f).SetEase(Ease.InOutBack).SetDelay(MoveAnimalDelay - 0.1f);
             int goodIndex = Random.Range(0, goodFXClips.Length);
-            // The length of the random praise clip becomes the wait before Roco and the correct
-            // animal leave, and it also delays Roco's next wrong-answer exit.
+            // The random praise clip plays, and its length becomes the wait before Roco and the
+            // correct animal leave; it also delays Roco's next wrong-answer exit.
+            sManager.Play(goodFXClips[goodIndex]);
             rocoWaitDelay = goodFXClips[goodIndex].Clip.length;
 
 

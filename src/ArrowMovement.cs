@@ -26,10 +26,11 @@ public class ArrowMovement : MonoBehaviour
     }
 
     /// <summary>
-    /// Resets the pose only; _isLocked stays false, so the next Update moves it again.
+    /// Resets the pose and locks it, so Update leaves it there until UnlockArrow.
     /// </summary>
     public void LockArrow()
     {
+        _isLocked = true;
         transform.position = startPosition;
         transform.rotation = Quaternion.identity;
     }

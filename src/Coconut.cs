@@ -28,7 +28,7 @@ public class Coconut : CoconutMover
         if( rotationTween != null) StopRotate();
         // Swings the coconut back and forth by 30 degrees around its local z; the loop count of -1
         // repeats it until StopRotate is called.
-        rotationTween = transform.DORotate(transform.eulerAngles + new Vector3(0, 0, -30), rotationSpeed, RotateMode.LocalAxisAdd).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.Linear);
+        rotationTween = transform.DORotate(new Vector3(0, 0, -30), rotationSpeed, RotateMode.LocalAxisAdd).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.Linear);
 
     }
 

@@ -3,7 +3,7 @@ using UnityEngine.Serialization;
 
 /// <summary>
 /// Hops the object moveDistance to the right along a sine arc that peaks at curveHeight halfway and
-/// ends back at the starting height.
+/// ends back at ground height.
 /// </summary>
 public class CoconutMover : MonoBehaviour
 {
@@ -33,14 +33,14 @@ public class CoconutMover : MonoBehaviour
             var t = Mathf.Lerp(startPosition.x, targetPosition.x, movementProgress);
             var curveOffset = Mathf.Sin(movementProgress * Mathf.PI) * curveHeight;
 
-            var newY = startPosition.y + curveOffset;
+            var newY = Mathf.Lerp(startPosition.y, targetPosition.y, movementProgress) + curveOffset;
 
             transform.position = new Vector3(t, newY, startPosition.z);
 
-            // The last frame can overshoot progress past 1, leaving the object slightly beyond the
-            // target and a little off its starting height.
+            // The last frame can overshoot progress past 1, so the object is put on the target.
             if (movementProgress >= 1f)
             {
+                transform.position = targetPosition;
                 shouldMove = false;
                 movementProgress = 0f;
             }
@@ -49,10 +49,12 @@ public class CoconutMover : MonoBehaviour
 
     public void MoveRight()
     {
-        // Starts from the current position, so a call during a hop begins a new hop from mid-arc;
-        // progress is not reset, so that hop ends early.
+        // Starts from the current position, so a call during a hop begins a new hop from mid-arc
+        // that comes down to the height the running hop was heading for.
+        float groundY = shouldMove ? targetPosition.y : transform.position.y;
         startPosition = transform.position;
-        targetPosition = new Vector3(transform.position.x + moveDistance, transform.position.y, transform.position.z);
+        targetPosition = new Vector3(transform.position.x + moveDistance, groundY, transform.position.z);
+        movementProgress = 0f;
         shouldMove = true;
     }
 }

@@ -278,7 +278,8 @@ public class CoconutSylableGame : MainGameScript
             }
         });
 
-        Invoke("WaitToCanClick", 0f);
+        // Clicks open once the last nut of the row has arrived.
+        Invoke("WaitToCanClick", (wordLength - 1) * 1f + 1.5f);
 
         temp.wordSequence.setCurrentChildIndex(wordIndex);
         temp.words[wordIndex].setCurrentChildIndex(syllableIndex);

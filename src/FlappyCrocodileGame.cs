@@ -42,7 +42,7 @@ public class FlappyCrocodileGame : MainGameScript {
         croco.hitAction += hitEventType;
 
         // The indicator tween acts as the level timer: its completion calls StopGame and a win.
-        barIndicator.transform.DOLocalMoveY(point.position.y, indicatorMoveDuration).SetEase(Ease.Linear).OnComplete(StopGame);
+        barIndicator.transform.DOMoveY(point.position.y, indicatorMoveDuration).SetEase(Ease.Linear).OnComplete(StopGame);
 
         SetSkyObjects();
     }

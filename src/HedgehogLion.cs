@@ -22,13 +22,13 @@ public class HedgehogLion : MonoBehaviour {
 
 		private void doHover(GameObject target, MouseEventType type)
 		{
-		// Any event other than OVER clears the flag, so the restart hover is tracked as on/off
-		// only.
+		// OVER sets the flag and only EXIT clears it, so pressing or releasing over the restart
+		// button keeps it.
 		if (type == MouseEventType.OVER)
 		{
 				mouseOnRestart = true;
 		}
-		else
+		else if (type == MouseEventType.EXIT)
 		{
 				mouseOnRestart = false;
 		}

@@ -38,8 +38,9 @@ public class PlayerSelectionScreen : MonoBehaviour
             selectedCharacter = Array.IndexOf(buttons, target);
             target.GetComponent<SpriteRenderer>().DOFade(0.66f, 0.5f).SetEase(Ease.Linear);
             target.transform.GetChild(0).GetComponent<SpriteRenderer>().DOFade(0.66f, 0.5f).SetEase(Ease.Linear);
-            // Removing the handler means a character can only be chosen once per game.
-            Destroy(target.GetComponent<MouseEventSystem>());
+            // Disabling the handler, which Init then finds and keeps, means a character can only be
+            // chosen once per game.
+            target.GetComponent<MouseEventSystem>().enabled = false;
             StartCoroutine(doHide());
         }
     }

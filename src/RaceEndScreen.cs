@@ -50,12 +50,12 @@ public class RaceEndScreen : MonoBehaviour
     private void PutCharacterOnStage(int lenght)
     {
         var ci = 0;
-        var score = 0;
+        var score = -1;
         var pos = 0;
         for (int i = 0; i < lenght; i++)
         {
-            // Strict > with a start of 0 means ties keep the earlier entry, and all-zero entries
-            // fall back to ci 0 and pos 0.
+            // Strict > with a start of -1 means ties keep the earlier entry, and the first
+            // remaining entry counts even with a score of 0.
             if (characters[charactersOrder[i]].score > score)
             {
                 score = characters[charactersOrder[i]].score;

@@ -102,9 +102,7 @@ public class SquirrelPuzzleLevel : MonoBehaviour
                 Debug.Log("Rhino GOOD");
             }
 
-            // A zebra in mud takes this branch and the zebra branch below, so the event is raised
-            // twice.
-            if (eventTarget.CompareTag("squirrel") || eventTarget.CompareTag("zebra"))
+            if (eventTarget.CompareTag("squirrel"))
             {
                 Debug.Log("Fall out squirrel");
                 squirrel = false;

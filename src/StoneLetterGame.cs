@@ -109,9 +109,9 @@ public class StoneLetterGame : MainGameScript
             {
                 if (clickedStoneIndex == 0)
                 {
-                    // The first stone of a round picks which type starts the alternation, so any
-                    // stone is correct for the first click.
-                    typeIndex = (int)target.CurrentChildIndex;
+                    // With an even number of stones the first stone of a round picks which type starts
+                    // the alternation; with an odd number the vowels, dealt one more, must start.
+                    typeIndex = StoneSequence.Length % 2 == 0 ? (int)target.CurrentChildIndex : 0;
                 }
                 var index = System.Array.IndexOf(StoneSequence, target);
                 // A stone already marked wrong since the last good click is ignored and costs no

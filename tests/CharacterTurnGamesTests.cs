@@ -49,6 +49,11 @@ namespace CharacterTurnGames
             var game = (global::ArrowGame)p.Game;
             foreach (string hero in new[] { "Tiger", "Panda", "Koala" })
             {
+                if (hero == "Panda")
+                {
+                    p.Wait(0.8f);
+                    p.Click("Tiger");
+                }
                 Turn(hero, p);
                 if (hero == "Tiger")
                 {
@@ -225,6 +230,25 @@ namespace CharacterTurnGames
             p.Click(vowels[1].gameObject);
             Assert.Equal(3, Count("sound: good"));
             Assert.False(vowels[1].gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void With_five_stones_the_vowels_start_and_the_round_can_be_cleared()
+        {
+            Player p = Player.Start("StoneLetterGame", 1);
+            var game = (global::StoneLetterGame)p.Game;
+            game.StoneSequence = game.StoneSequence.Take(5).ToArray();
+            Turn("Tiger", p);
+            ObjectSequence[] vowels = Stones(p, 0), consonants = Stones(p, 1);
+            p.Click(consonants[0].gameObject);
+            Assert.Equal(1, Count("sound: bad"));
+            for (int i = 0; i < 5; i++)
+            {
+                p.Click((i % 2 == 0 ? vowels : consonants)[i / 2].gameObject);
+            }
+            p.Wait(1.6f);
+            Assert.Equal(5, Count("sound: good"));
+            Assert.True(Logged("Good. Level end"));
         }
 
         [Fact]

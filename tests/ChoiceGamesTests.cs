@@ -167,6 +167,7 @@ namespace ChoiceGames
             // Roco comes up in 0.8 s, the praise (1.5 or 2 s long) plays, then the animal leaves in 0.5 s.
             float[] praise = Game(p).goodsFX.Select(c => c.length).ToArray();
             Assert.Contains(praise, len => Math.Abs(Time.time - clicked - (0.8f + len + 0.5f)) < 0.1f);
+            Assert.Equal(1, Count("sound: bravo") + Count("sound: welldone"));
         }
     }
 

@@ -256,7 +256,7 @@ namespace PhysicsGames
         }
 
         [Fact]
-        public void Zebra_in_the_mud_falls_out_twice_but_costs_one_life()
+        public void Zebra_in_the_mud_falls_out_once_and_costs_one_life()
         {
             Player p = Start("SquirrelPuzzleManager");
             WinLevel0(p);
@@ -265,7 +265,7 @@ namespace PhysicsGames
             Drag(p, -3.5f, 1.3f, 1.5f, -1.5f);
             p.Click("Start");
             WaitUntil(p, () => Logged("Fall out zebra"));
-            Assert.Equal(2, Log.Count(l => l.StartsWith("Fall out")));
+            Assert.Equal(new[] { "Fall out zebra" }, Log.Where(l => l.StartsWith("Fall out")));
             Assert.Equal(1, Count("sound: bad"));
             Assert.Equal(2, Lives(p, "life"));
         }
@@ -394,7 +394,9 @@ namespace PhysicsGames
         [Fact]
         public void Eating_the_food_and_keeping_clear_until_the_bar_fills_wins()
         {
-            Player p = Start("FlappyCrocodileGame", 7);
+            Player p = Player.Start("FlappyCrocodileGame", 7);
+            Player.Find("Bar").transform.position += new Vector3(0, -1);
+            p.Frame();
             int food = Enumerable.Range(0, 6).Count(i => Kind(i) == "food");
             Assert.True(food > 1);
             for (int i = 0; i < 6; i++)
@@ -412,6 +414,7 @@ namespace PhysicsGames
             Assert.Equal(food, Count("Good!"));
             Assert.Equal(food, Count("sound: good"));
             Assert.Equal(3, Lives(p, "lifeHUD"));
+            Assert.Equal(At("End").y, At("Indicator").y, 3);
             AssertNoExceptions();
         }
 

@@ -83,6 +83,11 @@ public class PiecesTests : GameTest
         p.Wait(0.3f);
         Assert.Equal(2, coconut.position.x, 3);
         Assert.Equal(0, coconut.position.y, 3);
+        p.Execute("hop");
+        p.Wait(0.2f);
+        p.Execute("hop");
+        p.Wait(0.5f);
+        Assert.Equal(0, coconut.position.y, 3);
     }
 
     [Fact]

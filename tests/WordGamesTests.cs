@@ -128,7 +128,13 @@ namespace WordGames
         public void A_wrong_nut_costs_a_life_once_per_syllable()
         {
             Player p = Start("CoconutSylableGame");
-            p.Wait(6);
+            p.Wait(1);
+            foreach (Coconut nut in Top())
+            {
+                p.Click(nut.gameObject);
+            }
+            Assert.Equal(0, Count("click"));
+            p.Wait(5);
             Assert.True(Asked(p).IsInvoking("blink"));
             string wrong = WrongSyllables(p).First(s => s != Syllable(Build.Get<List<Coconut>>(p.Game, "bottomNuts")[1]));
             p.Execute("nut " + wrong);
