@@ -102,11 +102,10 @@ public class ChainLinkActionControll : MonoBehaviour
                 parrot.SetParent(transform);
             }
 
-
+            parrotRb.simulated = true;
+            parrotRb.velocity = Vector3.zero;
         }
 
-        parrotRb.simulated = true;
-        parrotRb.velocity = Vector3.zero;
         // stop moving if we have chian cutted
         transform.DOKill();
         Link.gameObject.SetActive(false);

@@ -108,6 +108,7 @@ public class CharacterSelectorContent : MonoBehaviour
         for (int i = 0; i < buttons.Length; i++)
         {
             buttons[i].transform.position = ButtonsInitPositions[i];
+            buttons[i].transform.localScale = Vector3.one;
 
             SpriteRenderer[] childOfButton =
             buttons[i].GetComponentsInChildren<SpriteRenderer>(true);

@@ -59,9 +59,9 @@ public class ClickablePageArea : MonoBehaviour
         // Starts fully transparent; only hovering tints it.
         _areaRenderer.color = Vector4.zero;
         var collider = gameObject.AddComponent<BoxCollider2D>();
-        // Taken from the renderer bounds, so the collider follows both the sprite size and the
-        // object's scale.
-        collider.size = _areaRenderer.bounds.size;
+        // Taken from the sprite's own bounds, since the collider size is local and the object's
+        // scale applies to it.
+        collider.size = _areaRenderer.sprite.bounds.size;
     }
     
     private void OnBookAreaClick(GameObject target, MouseEventType type)

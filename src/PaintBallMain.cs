@@ -43,6 +43,7 @@ public class PaintBallMain : MainGameScript
 	private List<Transform> BadShoots;
 	private FadeScreen fScreen;
 	private ObjectSequence body;
+	private Coroutine bodyReset;
 
 	private SoundManager sManager;
 	private SoundClip goodFXClip;
@@ -86,11 +87,10 @@ public class PaintBallMain : MainGameScript
 			return;
 		
 		Destroy(other.gameObject);
-		// StopCoroutine with a fresh enumerator does not stop the earlier one, so an older reset
-		// can still fire before the newest.
-		StopCoroutine(resetBody());
+		// The earlier reset is stopped, so only the newest one returns the body to idle.
+		if (bodyReset != null) StopCoroutine(bodyReset);
 		body.setCurrentChildIndex(2);
-		StartCoroutine(resetBody());
+		bodyReset = StartCoroutine(resetBody());
 	}
 
 	IEnumerator resetBody()

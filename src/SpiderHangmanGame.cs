@@ -259,10 +259,9 @@ public class SpiderHangmanGame : MainGameScript
 
 		var letterIndex = currentWord.IndexOf(targetLetter);
 
-		// Only the first and last occurrences are reachable, so a letter appearing three times
-		// leaves a middle slot unfilled.
-		if (letterPosition.Contains(letterIndex))
-			letterIndex = currentWord.LastIndexOf(targetLetter);
+		// The first occurrence whose slot is not yet filled.
+		while (letterPosition.Contains(letterIndex))
+			letterIndex = currentWord.IndexOf(targetLetter, letterIndex + 1);
 		
 
 		letterPosition.Add(letterIndex);
