@@ -51,6 +51,7 @@ namespace CharacterTurnGames
             {
                 if (hero == "Panda")
                 {
+                    // Tiger, already chosen, cannot be chosen again.
                     p.Wait(0.8f);
                     p.Click("Tiger");
                 }

@@ -129,6 +129,7 @@ namespace WordGames
         {
             Player p = Start("CoconutSylableGame");
             p.Wait(1);
+            // Nuts still rolling in are not judged.
             foreach (Coconut nut in Top())
             {
                 p.Click(nut.gameObject);
