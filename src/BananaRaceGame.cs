@@ -147,7 +147,7 @@ public class BananaRaceGame : MainGameScript {
 			boxWord.setCurrentChildIndex(WordBoxRandom.getRandom());
             // The box's child index doubles as the index into the voice clips, so the clip order
             // must match the box order.
-            sManager.Play(wordsSoundClip[(int)boxWord.CurrentChildIndex]);
+            sManager.Play(wordsSoundClip[boxWord.CurrentChildIndex]);
 
             // The current word is blocked here, so only the first three flags carry it and the
             // rest are other words.

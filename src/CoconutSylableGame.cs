@@ -334,7 +334,7 @@ public class CoconutSylableGame : MainGameScript
 
             // The word index shown is taken from the nut itself, so the comparison works against
             // the same word on both rows.
-            int index = (int)target.wordSequence.CurrentChildIndex;
+            int index = target.wordSequence.CurrentChildIndex;
 
             //click on good sylable
             if (target.words[index].CurrentChild.name == bottomNuts[sylablesToAsk[currentAskingSylableIndex]].words[index].CurrentChild.name)

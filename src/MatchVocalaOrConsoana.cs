@@ -100,8 +100,7 @@ public class MatchVocalaOrConsoana : MainGameScript
                     sManager.Play(goodFXClip);
                     //// instantiem stelutesc efectul de distruger
                     Debug.Log("Good click!");
-                    ParticleSystemCleaner psc = (ParticleSystemCleaner)
-                Instantiate(starsFX, target.transform.position, Quaternion.identity);
+                    Instantiate(starsFX, target.transform.position, Quaternion.identity);
                     //// apoi ii dam drumul animatiei 
                     Vector3 gifPosition = new Vector3(target.transform.position.x, target.transform.position.y - 3);
                     letter.transform.DOJump(gifPosition, 7f, 1, moveTime

@@ -122,7 +122,7 @@ public class ParrotFeatherGame : MainGameScript
 
             // For the current question, child 0 of this card's answer sequence marks the right
             // card.
-            if (target.answers[(int) (target.answerSequence.CurrentChildIndex)].CurrentChildIndex == 0)
+            if (target.answers[target.answerSequence.CurrentChildIndex].CurrentChildIndex == 0)
             {
                 foreach (ParrotAnswerQuestion childTarget in variante)
                 {
@@ -290,11 +290,11 @@ public class ParrotFeatherGame : MainGameScript
             po.transform.position = new Vector3(-17.29f, qPositionY[po], 0);
 
             po.answerSequence.CurrentChildIndex = answer.CurrentChildIndex;
-            po.answers[(int)answer.CurrentChildIndex].setCurrentChildIndex(ranFeatherP.getRandom());
+            po.answers[answer.CurrentChildIndex].setCurrentChildIndex(ranFeatherP.getRandom());
 
             po.feather.setCurrentChildIndex(ranFeather.getRandom());
 
-            Debug.Log(po.answers[(int) answer.CurrentChildIndex].CurrentChildIndex);
+            Debug.Log(po.answers[answer.CurrentChildIndex].CurrentChildIndex);
 
             tp = po.transform.DOMoveX(-1.94f, 1f).SetEase(Ease.Linear);
             foreach (SpriteRenderer goChild in po.GetComponentsInChildren<SpriteRenderer>(true))

@@ -79,7 +79,7 @@ public class PlayingWithWordsGame : MainGameScript
         }
 
         foreach (GameObject platform in Platforms)
-            platform.GetOrAddComponent<MouseEventSystem>().MouseEvent += new GenericMouseEvent<GameObject>.MouseDelegate(DoPlatformClick);
+            platform.GetOrAddComponent<MouseEventSystem>().MouseEvent += DoPlatformClick;
 
         DoStart();
     }
@@ -132,7 +132,7 @@ public class PlayingWithWordsGame : MainGameScript
             // again.
             canClick = false;
 
-            if ((int)PlatformAnimalsSequence[index].CurrentChildIndex == GoodSortList[listIndex])
+            if (PlatformAnimalsSequence[index].CurrentChildIndex == GoodSortList[listIndex])
             {
                 badClick.Clear();
                 // Disabling the collider keeps an already placed platform from being clicked

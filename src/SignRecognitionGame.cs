@@ -136,7 +136,7 @@ public class SignRecognitionGame : MainGameScript
                 return;
 
             string signName = Signs[index].GetComponent<SignIndex>().sign.ToString();
-            string songName = SongsFX[qIndex].Clip.name.ToString();
+            string songName = SongsFX[qIndex].Clip.name;
 
             // Blocks input until ResetHead sets canClick back after its 2 second wait.
             canClick = false;

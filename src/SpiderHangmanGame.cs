@@ -143,7 +143,7 @@ public class SpiderHangmanGame : MainGameScript
             // Staggers the balls so they enter one after another, defaultDelay seconds apart.
             spawned.MoveBall(defaultDelay * i);
 
-            spawned.gameObject.AddComponent<LetterBallEvent>().MouseEvent += new GenericMouseEvent<SpiderLetterBall>.MouseDelegate(doLetterClick);
+            spawned.gameObject.AddComponent<LetterBallEvent>().MouseEvent += doLetterClick;
 
             onScreenLetters.Add(spawned);
         }
@@ -160,7 +160,7 @@ public class SpiderHangmanGame : MainGameScript
         if (type == MouseEventType.MouseDown && canClick)
         {
             // get the letter
-            string clickedLetter = letterMap[(int)target.letter.CurrentChildIndex];
+            string clickedLetter = letterMap[target.letter.CurrentChildIndex];
 
             // check good click
             if (currentWord.Contains(clickedLetter))
@@ -215,7 +215,7 @@ public class SpiderHangmanGame : MainGameScript
     /// </summary>
     IEnumerator doGoodAnim(SpiderLetterBall target)
     {
-        string targetLetter = letterMap[(int)target.letter.CurrentChildIndex];
+        string targetLetter = letterMap[target.letter.CurrentChildIndex];
 
         // move to target row
         float delay = ballSpeed.calcTime(spider.transform.position, new Vector3(target.transform.position.x, spider.transform.position.y, 0));
@@ -244,7 +244,7 @@ public class SpiderHangmanGame : MainGameScript
 		targetVector = spider.transform.position;
 		targetVector.y = 8.06f;
 		// Child 1 of the current spider sequence is its holding pose; child 0 restores it later.
-		spiders[(int)spider.CurrentChildIndex].GetComponent<ObjectSequence>().setCurrentChildIndex(1);
+		spiders[spider.CurrentChildIndex].GetComponent<ObjectSequence>().setCurrentChildIndex(1);
 
 		// raise a bit for spider child
 		delay = ballSpeed.calcTime(spider.transform.position, targetVector);
@@ -283,7 +283,7 @@ public class SpiderHangmanGame : MainGameScript
 
 
 
-        spiders[(int)spider.CurrentChildIndex].GetComponent<ObjectSequence>().setCurrentChildIndex(0);
+        spiders[spider.CurrentChildIndex].GetComponent<ObjectSequence>().setCurrentChildIndex(0);
 
         spider.transform.DOMoveY(4.79f, 0.2f).SetEase(Ease.Linear);
         yield return new WaitForSeconds(0.2f);

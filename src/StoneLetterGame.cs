@@ -111,7 +111,7 @@ public class StoneLetterGame : MainGameScript
                 {
                     // With an even number of stones the first stone of a round picks which type starts
                     // the alternation; with an odd number the vowels, dealt one more, must start.
-                    typeIndex = StoneSequence.Length % 2 == 0 ? (int)target.CurrentChildIndex : 0;
+                    typeIndex = StoneSequence.Length % 2 == 0 ? target.CurrentChildIndex : 0;
                 }
                 var index = System.Array.IndexOf(StoneSequence, target);
                 // A stone already marked wrong since the last good click is ignored and costs no
@@ -134,7 +134,7 @@ public class StoneLetterGame : MainGameScript
 
                     if (clickedStoneIndex >= StoneSequence.Length)
                         effect = true;
-                    ParticleSystemCleaner psc = (ParticleSystemCleaner)Instantiate(poofFX, target.transform.position, Quaternion.identity);
+                    ParticleSystemCleaner psc = Instantiate(poofFX, target.transform.position, Quaternion.identity);
                     psc.ParticleSystemDone += DoneEffect;
                 }
                 else

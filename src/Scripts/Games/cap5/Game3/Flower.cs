@@ -44,7 +44,7 @@ namespace Scripts.Games.cap5.Game3
         {
             if (type == MouseEventType.MOUSE_CLICK && CanClick)
             {
-                FlowerClicked?.Invoke((int)GroupSequence.CurrentChildIndex, this, "check");
+                FlowerClicked?.Invoke(GroupSequence.CurrentChildIndex, this, "check");
             }
         }
 
@@ -52,7 +52,7 @@ namespace Scripts.Games.cap5.Game3
         {
             if (type == MouseEventType.MOUSE_CLICK && CanClick)
             {
-                FlowerClicked?.Invoke((int)GroupSequence.CurrentChildIndex, this, "playSound");
+                FlowerClicked?.Invoke(GroupSequence.CurrentChildIndex, this, "playSound");
             }
         }
 
@@ -61,7 +61,7 @@ namespace Scripts.Games.cap5.Game3
         {
             // Name of the active child inside the active group. The game matches it against audio
             // clip names, so renaming these children breaks the sound lookup.
-            return GroupSequence.CurrentChild.GetComponent<ObjectSequence>().CurrentChild.name.ToString();
+            return GroupSequence.CurrentChild.GetComponent<ObjectSequence>().CurrentChild.name;
         }
 
         public void SetFlowerState(int state)

@@ -180,7 +180,7 @@ namespace Scripts.Games.cap5.Game3
                 bee.Complete();
                 var lastOne = System.Array.Find(flowers,
                     f => f.GroupSequence.CurrentChildIndex == groupRandomizer.randomRule.getLastBlock());
-                OnFlowerClicked((int)lastOne.GroupSequence.CurrentChildIndex, lastOne, "check_last");
+                OnFlowerClicked(lastOne.GroupSequence.CurrentChildIndex, lastOne, "check_last");
             }
         }
 
