@@ -189,13 +189,13 @@ public class AnimalsRecognitionGame : MainGameScript
         Roco.transform.DOMoveY(-0.5f, delay).SetEase(Ease.Linear).OnComplete(delegate ()
         {
             // After a wrong answer, Roco is moved away again and clicks come back on the same
-            // question; die(0) is used instead once no lives remain.
+            // question; die(BAD_GAME) is used instead once no lives remain.
             if (!isCorrect)
             {
                 if (lifeHud.decreaseLifes() <= 0)
                 {
                     Debug.Log("END GAME BAD!");
-                    die(0);
+                    die(BAD_GAME);
                     return;
                 }
                 else
@@ -248,6 +248,6 @@ public class AnimalsRecognitionGame : MainGameScript
     void DoEndGame()
     {
         Debug.Log("END GAME GOOD!");
-        die(1);
+        die(GOOD_GAME);
     }
 }

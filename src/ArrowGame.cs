@@ -139,7 +139,7 @@ public class ArrowGame : MainGameScript
                     canClick = false;
 
                     Debug.Log("End Game Bad");
-                    die(0);
+                    die(BAD_GAME);
                 }
             }
         }
@@ -302,11 +302,11 @@ public class ArrowGame : MainGameScript
         if (scoreOverall < gamePerCharacter * correctWords * 3 / 2)
         {
             Debug.Log("End Game Bad");
-            die(0);
+            die(BAD_GAME);
         }
         else
         {
-            die(1);
+            die(GOOD_GAME);
             Debug.Log("End Game Good");
         }
     }

@@ -87,7 +87,7 @@ public class BananaKingCollector : MainGameScript {
 		{
 			Debug.Log("END GAME GOOD!");
 
-			die(1);
+			die(GOOD_GAME);
 			return;
 		}
 		goodAnswr = false;
@@ -206,7 +206,7 @@ public class BananaKingCollector : MainGameScript {
 		if (lifeHud.decreaseLifes() <= 0)
 		{
 			Debug.Log("Bad!");
-			die(0);
+			die(BAD_GAME);
 		}
 	}
 

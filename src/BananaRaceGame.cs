@@ -129,7 +129,7 @@ public class BananaRaceGame : MainGameScript {
 
 	/// <summary>
 	/// Counting happens before the check, so with toAsk = 5 only four rounds are played before
-	/// die(1).
+	/// die(GOOD_GAME).
 	/// </summary>
 	void PutQ()
 	{
@@ -137,7 +137,7 @@ public class BananaRaceGame : MainGameScript {
 		if (asked >= toAsk)
 		{
 			Debug.Log("END GAME GOOD!");
-			die(1);
+			die(GOOD_GAME);
 		}
 		else
 		{
@@ -284,11 +284,11 @@ public class BananaRaceGame : MainGameScript {
 
 		Instantiate(poofFX, tarzan.transform.position, Quaternion.identity);
 
-		// die(0) is called as soon as the HUD reports no lives left.
+		// die(BAD_GAME) is called as soon as the HUD reports no lives left.
 		if (lifeHUD.decreaseLifes() <= 0)
 		{
 			Debug.Log("End Game Bad");
-			die(0);
+			die(BAD_GAME);
 		}
 	}
 }

@@ -81,7 +81,7 @@ public class BridgeWordsManager : MainGameScript
         if (asked > toAsk)
         {
             Debug.Log("End Game good");
-            die(1);
+            die(GOOD_GAME);
             return;
         }
 
@@ -249,7 +249,7 @@ public class BridgeWordsManager : MainGameScript
                     {
                         canClick = false;
                         Debug.Log("End Game Bad");
-                        die(0);
+                        die(BAD_GAME);
                         return;
                     }
                 }

@@ -180,7 +180,7 @@ public class FazanGame : MainGameScript
                 if (lifeHud.decreaseLifes() <= 0)
                 {
                     Debug.Log("END GAME BAD!");
-                    die(0);
+                    die(BAD_GAME);
                 }
                 else
                 {
@@ -201,7 +201,7 @@ public class FazanGame : MainGameScript
         else
         {
             Debug.Log("END GAME GOOD!");
-            die(1);
+            die(GOOD_GAME);
         }
     }
 

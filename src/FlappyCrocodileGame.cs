@@ -54,7 +54,7 @@ public class FlappyCrocodileGame : MainGameScript {
         Debug.Log("END GAME GOOD!");
         croco.stop = true;
         bird.stop = true;
-        die(1);
+        die(GOOD_GAME);
     }
 
     void hitEventType(Transform croco, CrocoController.Type type)
@@ -87,7 +87,7 @@ public class FlappyCrocodileGame : MainGameScript {
             bird.stop = true;
 
             Debug.Log("End Game Bad");
-            die(0);
+            die(BAD_GAME);
         }
     }
 

@@ -8,7 +8,7 @@ using EduUtils.Visual;
 
 /// <summary>
 /// Game controller for the parrot level: keeps a fresh clone of OriginalLevel, wires the parrot's
-/// end and death events to die(1) and die(0), and lets the reload button rebuild the level.
+/// end and death events to die(GOOD_GAME) and die(BAD_GAME), and lets the reload button rebuild the level.
 /// </summary>
 public class HappyParrotMainScript : MainGameScript
 {
@@ -70,12 +70,12 @@ public class HappyParrotMainScript : MainGameScript
 
     void TakeLifeEvent()
     {
-        // die(0) is called only when the remaining lives drop to zero or below; otherwise the
+        // die(BAD_GAME) is called only when the remaining lives drop to zero or below; otherwise the
         // level is rebuilt after the explosion effect ends.
         if (lifeHUD.decreaseLifes() <= 0)
         {
             Debug.Log("END GAME BAD!");
-            die(0);
+            die(BAD_GAME);
         }
     }
 
@@ -102,7 +102,7 @@ public class HappyParrotMainScript : MainGameScript
     void DoEndGame()
     {
         Debug.Log("END GAME GOOD!");
-        die(1);
+        die(GOOD_GAME);
     }
 
     public bool canClick = true;

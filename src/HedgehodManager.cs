@@ -82,7 +82,7 @@ public class HedgehodManager : MainGameScript
 		if(asked > toAsk)
 		{
 			Debug.Log("END GAME GOOD");
-			this.die(1);
+			this.die(GOOD_GAME);
 			return;
 		}
 		// currentLevel is the level index being shown and is raised after use.
@@ -97,7 +97,7 @@ public class HedgehodManager : MainGameScript
 
     if (life.decreaseLifes () <= 0) {
 			Debug.Log ("End Game Bad");
-			this.die (0);
+			this.die(BAD_GAME);
 			return;
 		}
 		lion.canHit = true;

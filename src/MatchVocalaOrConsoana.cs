@@ -123,7 +123,7 @@ public class MatchVocalaOrConsoana : MainGameScript
                     {
                         canClick = false;
                         Debug.Log("End Game Bad");
-                        die(0);
+                        die(BAD_GAME);
                     }
                     else
                     {
@@ -146,7 +146,7 @@ public class MatchVocalaOrConsoana : MainGameScript
         if (asked >= toAsk)
         {
             Debug.Log("End Game Good");
-            die(1);
+            die(GOOD_GAME);
         }
         else
         {

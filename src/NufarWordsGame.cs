@@ -236,7 +236,7 @@ public class NufarWordsGame : MainGameScript
                 {
                     canClick = false;
                     Debug.Log("End Game Bad");
-                    die(0);
+                    die(BAD_GAME);
                     return;
                 }
                 if (_talkCoroutine != null)
@@ -322,12 +322,12 @@ public class NufarWordsGame : MainGameScript
         if (scoreOverall <= (12 * gamesPerCharacter) / 2)
         {
             Debug.Log("END GAME BAD!");
-            die(0);
+            die(BAD_GAME);
         }
         else
         {
             Debug.Log("END GAME GOOD!");
-            die(1);
+            die(GOOD_GAME);
         }
     }
 }

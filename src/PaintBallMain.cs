@@ -188,7 +188,7 @@ public class PaintBallMain : MainGameScript
 			{
 				this.canHit = false;
 				Debug.Log("End Game Bad");
-				this.die(0);
+				this.die(BAD_GAME);
 			}
 		}else
 		{
@@ -237,7 +237,7 @@ public class PaintBallMain : MainGameScript
 			if(currentRoundIndex >= maxRounds)
 			{
 				Debug.Log("END GAME GOOD!");
-				this.die(1);
+				this.die(GOOD_GAME);
 			}else{
 				fScreen.FadeInOut(0.5f,0.5f);
 			}

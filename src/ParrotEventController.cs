@@ -59,7 +59,7 @@ public class ParrotEventController : MonoBehaviour
             Destroy(other.gameObject);
             main.sManager.Play(main.starFXClip);
             // EndGameEvent fires only when the finish particles end, so the effect plays out
-            // before die(1).
+            // before die(GOOD_GAME).
             Instantiate(starsFX, other.transform.position, Quaternion.identity).ParticleSystemDone += GameDone;
             // Stopping every tween freezes board squashes in progress; the reload button is also
             // disabled so the level cannot be rebuilt over the finish.

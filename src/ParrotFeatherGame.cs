@@ -170,7 +170,7 @@ public class ParrotFeatherGame : MainGameScript
                 {
                     canClick = false;
                     Debug.Log("End Game Bad");
-                    die(0);
+                    die(BAD_GAME);
                     return;
                 }
             }
@@ -255,7 +255,7 @@ public class ParrotFeatherGame : MainGameScript
         if (asked >= toAsk)
         {
             Debug.Log("end game good!");
-            die(1);
+            die(GOOD_GAME);
 
             return;
         }

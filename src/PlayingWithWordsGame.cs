@@ -216,7 +216,7 @@ public class PlayingWithWordsGame : MainGameScript
     private void DoEndGame()
     {
         Debug.Log("END GAME GOOD!");
-        this.die(1);
+        this.die(GOOD_GAME);
     }
 
     private void DoEat()
@@ -241,7 +241,7 @@ public class PlayingWithWordsGame : MainGameScript
                 if (lifeHud.decreaseLifes() <= 0)
                 {
                     Debug.Log("END GAME BAD!");
-                    this.die(0);
+                    this.die(BAD_GAME);
                 }
                 else
                 {

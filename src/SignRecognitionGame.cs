@@ -174,7 +174,7 @@ public class SignRecognitionGame : MainGameScript
                 if (lifeHud.decreaseLifes() <= 0)
                 {
                     Debug.Log("END GAME BAD!");
-                    die(0);
+                    die(BAD_GAME);
                     return;
                 }
 
@@ -194,7 +194,7 @@ public class SignRecognitionGame : MainGameScript
     void DoEndGame()
     {
         Debug.Log("END GAME GOOD!");
-        die(1);
+        die(GOOD_GAME);
     }
 
 

@@ -70,7 +70,7 @@ public class SpiderHangmanGame : MainGameScript
         if (asked >= toAsk)
         {
             Debug.Log ("end game good!");
-            die (1);
+            die(GOOD_GAME);
         }
         else
         {
@@ -199,7 +199,7 @@ public class SpiderHangmanGame : MainGameScript
                         //  END GAME BAD HERE
                         canClick = false;
                         Debug.Log("End Game Bad");
-                      	die (0);
+                      	die(BAD_GAME);
                     }
                 }
             }

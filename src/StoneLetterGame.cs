@@ -148,7 +148,7 @@ public class StoneLetterGame : MainGameScript
                     {
                         Debug.Log("End Game Bad");
                         canClick = false;
-                        die(0);//fail scene
+                        die(BAD_GAME);//fail scene
                     }
                 }
             }
@@ -204,6 +204,6 @@ public class StoneLetterGame : MainGameScript
     {
 
         Debug.Log("END GAME GOOD!");
-        die(1);
+        die(GOOD_GAME);
     }
 }

@@ -104,7 +104,7 @@ public class TarzanNameGame : MainGameScript
                         if (lifeHUD.decreaseLifes() <= 0)
                         {
                             Debug.Log("End game Bad");
-                            die(0);
+                            die(BAD_GAME);
                         }
                         else
                         {
@@ -142,7 +142,7 @@ public class TarzanNameGame : MainGameScript
         else
         {
             Debug.Log("end game good!");
-            die(1);
+            die(GOOD_GAME);
         }
     }
 

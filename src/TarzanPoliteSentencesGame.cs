@@ -156,11 +156,11 @@ public class TarzanPoliteSentencesGame : MainGameScript
             if (lifeHud.decreaseLifes() <= 0)
             {
                 Debug.Log("Game over");
-                die(0);
+                die(BAD_GAME);
             }
         }
 
-        // CheckPancarts runs even after die(0) has been called on a game over.
+        // CheckPancarts runs even after die(BAD_GAME) has been called on a game over.
         Invoke(nameof(ResetHead),1f);
         CheckPancarts();
     }
@@ -201,7 +201,7 @@ public class TarzanPoliteSentencesGame : MainGameScript
         if (!_goodSentenceRandom.randomRule.hasNumbersLeft())
         {
             Debug.Log("Game finished");
-            die(1);
+            die(GOOD_GAME);
         }
         else
         {

@@ -110,7 +110,7 @@ public class TarzanRaceGame : MainGameScript
             DOTween.KillAll();
             canClick = false;
             Debug.Log("End Game Good");
-            die(1);
+            die(GOOD_GAME);
             return;
         }
         // Spots are tracked per loop, so they are cleared when each loop completes.
@@ -155,6 +155,6 @@ public class TarzanRaceGame : MainGameScript
         DOTween.KillAll();
         canClick = false;
         Debug.Log("END GAME BAD!");
-        die(0);
+        die(BAD_GAME);
     }
 }
