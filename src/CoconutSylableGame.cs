@@ -130,12 +130,12 @@ public class CoconutSylableGame : MainGameScript
         {
             // Top nuts take a random syllable; a four-syllable word stops one waypoint further
             // along the path (diff 0) than other lengths (diff 1).
-            Coconut tNut = spawnNut(i, wordIndex, nutRandom.getRandom(false), i == wordLength -1, enterTweenCompleteTop, topPath, wordLength == 4 ? 0 : 1 , wordLength);
-            topNuts.Add(tNut);
-            tNut.gameObject.AddComponent<CoconutMouseEvent>().MouseEvent += doNutClick;
+            Coconut nut = spawnNut(i, wordIndex, nutRandom.getRandom(false), i == wordLength -1, enterTweenCompleteTop, topPath, wordLength == 4 ? 0 : 1 , wordLength);
+            topNuts.Add(nut);
+            nut.gameObject.AddComponent<CoconutMouseEvent>().MouseEvent += doNutClick;
             // Bottom nuts show syllable i in order, and only bottom nuts are not clickable.
-            tNut = spawnNut(i, wordIndex, i, i == wordLength - 1, enterTweenCompleteBottom, bottomPath, wordLength == 4 ? 0 : 1 , wordLength);
-            bottomNuts.Add(tNut);
+            nut = spawnNut(i, wordIndex, i, i == wordLength - 1, enterTweenCompleteBottom, bottomPath, wordLength == 4 ? 0 : 1 , wordLength);
+            bottomNuts.Add(nut);
         }
 
         bool isGood = false;
@@ -161,8 +161,7 @@ public class CoconutSylableGame : MainGameScript
 
         for (int i = topNuts.Count -1; i >= 0; i--)
         {
-            string s = topNuts[i].wordSequence.CurrentChild.GetComponent<ObjectSequence>().CurrentChild.name;
-            sb.Append(s);
+            sb.Append(topNuts[i].wordSequence.CurrentChild.GetComponent<ObjectSequence>().CurrentChild.name);
         }
 
         // Compares the whole-word child name with the top syllables joined from last to first; an
@@ -234,8 +233,8 @@ public class CoconutSylableGame : MainGameScript
     /// </summary>
     private Coconut spawnNut(int nutIndex, int wordIndex, int syllableIndex, bool addOnComplete, TweenCallback listener, DOTweenPath path, int diff , int wordLength)
     {
-        Coconut temp = Instantiate(nutPrefab);
-        temp.transform.position = path.wps[0];
+        Coconut nut = Instantiate(nutPrefab);
+        nut.transform.position = path.wps[0];
 
 
         Vector3 endPos = path.wps[path.wps.Count - nutIndex - 1];
@@ -245,35 +244,32 @@ public class CoconutSylableGame : MainGameScript
         for (int i = 0; i < path.wps.Count - nutIndex -diff; i++)
             wps.Add(path.wps[i]);
 
-        // Copied so the completion lambda sees this call's index.
-        int i2 = nutIndex;
-
-        Tween twRotate = temp.coconutRenderer.transform.DORotate(new Vector3(0f, 0f, -360f), 1.25f, RotateMode.FastBeyond360).SetEase(Ease.Linear).SetLoops(-1, LoopType.Incremental);
+        Tween twRotate = nut.coconutRenderer.transform.DORotate(new Vector3(0f, 0f, -360f), 1.25f, RotateMode.FastBeyond360).SetEase(Ease.Linear).SetLoops(-1, LoopType.Incremental);
 
 
-        temp.transform.DOPath(wps.ToArray(), 1.5f, PathType.Linear).SetEase(Ease.Linear).SetDelay(nutIndex * 1f).OnComplete(() =>
+        nut.transform.DOPath(wps.ToArray(), 1.5f, PathType.Linear).SetEase(Ease.Linear).SetDelay(nutIndex * 1f).OnComplete(() =>
         {
             twRotate.Kill();
-            temp.coconutRenderer.transform.eulerAngles = Vector3.zero;
-            temp.wordSequence.CurrentChild.transform.eulerAngles = Vector3.zero;
+            nut.coconutRenderer.transform.eulerAngles = Vector3.zero;
+            nut.wordSequence.CurrentChild.transform.eulerAngles = Vector3.zero;
 
-            if (path == topPath) foreach (SpriteRenderer sr in temp.sprites)
+            if (path == topPath) foreach (SpriteRenderer sr in nut.sprites)
                     sr.DOColor(Color.white, 0.5f).SetEase(Ease.Linear);
 
             // Only the last bottom nut to arrive fires the listener and then mirrors the row by
             // swapping positions pairwise, so nut 0 (which travelled furthest) ends up on the
             // opposite side. With 5 nuts, pairs 0/4 and 1/3 swap and 2 stays.
-            if (i2 >= wordLength -1 && path == bottomPath)
+            if (nutIndex >= wordLength -1 && path == bottomPath)
             {
                 listener.Invoke();
                 for (int i = 0; i < bottomNuts.Count / 2; i++)
                 {
-                    Coconut tempNut = bottomNuts[i];
-                    Component fooComponent = bottomNuts[bottomNuts.Count - 1 - i];
+                    Coconut frontNut = bottomNuts[i];
+                    Component mirrorNut = bottomNuts[bottomNuts.Count - 1 - i];
 
-                    Vector3 temp2 = fooComponent.transform.position;
-                    fooComponent.transform.position = tempNut.transform.position;
-                    tempNut.transform.position = temp2;
+                    Vector3 mirrorPosition = mirrorNut.transform.position;
+                    mirrorNut.transform.position = frontNut.transform.position;
+                    frontNut.transform.position = mirrorPosition;
                 }
             }
         });
@@ -281,15 +277,15 @@ public class CoconutSylableGame : MainGameScript
         // Clicks open once the last nut of the row has arrived.
         Invoke("WaitToCanClick", (wordLength - 1) * 1f + 1.5f);
 
-        temp.wordSequence.setCurrentChildIndex(wordIndex);
-        temp.words[wordIndex].setCurrentChildIndex(syllableIndex);
-        temp.populateSprites();
+        nut.wordSequence.setCurrentChildIndex(wordIndex);
+        nut.words[wordIndex].setCurrentChildIndex(syllableIndex);
+        nut.populateSprites();
         // Spawned sprites start fully transparent; top nuts fade to white on arrival, bottom
         // syllables only when answered.
-        foreach (SpriteRenderer sr in temp.sprites)
+        foreach (SpriteRenderer sr in nut.sprites)
             sr.color = invisble;
 
-        return temp;
+        return nut;
     }
 
     private void WaitToCanClick()
@@ -334,10 +330,10 @@ public class CoconutSylableGame : MainGameScript
 
             // The word index shown is taken from the nut itself, so the comparison works against
             // the same word on both rows.
-            int index = target.wordSequence.CurrentChildIndex;
+            int wordIndex = target.wordSequence.CurrentChildIndex;
 
             //click on good sylable
-            if (target.words[index].CurrentChild.name == bottomNuts[sylablesToAsk[currentAskingSylableIndex]].words[index].CurrentChild.name)
+            if (target.words[wordIndex].CurrentChild.name == bottomNuts[sylablesToAsk[currentAskingSylableIndex]].words[wordIndex].CurrentChild.name)
             {
 
                 goodClickNuts.Add(target);
@@ -429,7 +425,7 @@ public class CoconutSylableGame : MainGameScript
         {
             Coconut nut = bottomNuts[i];
 
-            float n = time.calcTime(nut.transform.position, topPath.wps[topPath.wps.Count - 1]);
+            float exitDuration = time.calcTime(nut.transform.position, topPath.wps[topPath.wps.Count - 1]);
 
             nut.coconutRenderer.transform.DORotate(new Vector3(0f, 0f, -360f), 1.5f, RotateMode.FastBeyond360).SetEase(Ease.Linear).SetLoops(-1, LoopType.Incremental);
             
@@ -438,12 +434,12 @@ public class CoconutSylableGame : MainGameScript
             // the game and the next word.
             if (i != 0)
             {
-                nut.transform.DOPath(bottomEndPath.wps.ToArray(), n, PathType.Linear).SetEase(Ease.Linear).SetDelay(0f).OnComplete(() => {
+                nut.transform.DOPath(bottomEndPath.wps.ToArray(), exitDuration, PathType.Linear).SetEase(Ease.Linear).SetDelay(0f).OnComplete(() => {
                     Destroy(nut.gameObject);
                 });
             }
             else {
-                nut.transform.DOPath(bottomPathEndElement.wps.ToArray(), n, PathType.Linear).SetEase(Ease.Linear).SetDelay(0f).OnComplete(() => {
+                nut.transform.DOPath(bottomPathEndElement.wps.ToArray(), exitDuration, PathType.Linear).SetEase(Ease.Linear).SetDelay(0f).OnComplete(() => {
                     Destroy(nut.gameObject);
 
                     if (asked >= toAsk)

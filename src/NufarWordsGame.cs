@@ -91,8 +91,7 @@ public class NufarWordsGame : MainGameScript
         characterIndex = playerIndex;
         goodAnswers = 0;
         Characters.gameObject.SetActive(true);
-        var movePos = Characters.transform.position.x;
-        Characters.transform.DOMoveX(movePos,0.5f).From(10f);
+        Characters.transform.DOMoveX(Characters.transform.position.x,0.5f).From(10f);
 
         Characters.setCurrentChildIndex(playerIndex);
         PutQ();
@@ -115,7 +114,7 @@ public class NufarWordsGame : MainGameScript
         }
 
 
-        EduUtils.GameUtil.Randomizer thisLilyRandom = new EduUtils.GameUtil.Randomizer(WaterLily[0].children);
+        EduUtils.GameUtil.Randomizer fillerGroupRandom = new EduUtils.GameUtil.Randomizer(WaterLily[0].children);
         
         goodGroupIndex = goodRandom.getRandom();
         
@@ -128,25 +127,25 @@ public class NufarWordsGame : MainGameScript
         currentSound = sManager.Play(questionsFX[goodGroupIndex].questionsFXClips[soundIndex]);
         
         // Blocking the asked group keeps the filler group different from the correct one.
-        thisLilyRandom.randomRule.addBlock(goodGroupIndex);
+        fillerGroupRandom.randomRule.addBlock(goodGroupIndex);
         
-        var randomMiddle = thisLilyRandom.getRandom();
+        var fillerGroupIndex = fillerGroupRandom.getRandom();
 
-        var middleLilyRandom = new EduUtils.GameUtil.Randomizer(WaterLily[0].GetSavedComponentAt<ObjectSequence>(goodGroupIndex).children);
-        var neutralLilyRandom = new EduUtils.GameUtil.Randomizer(WaterLily[0].GetSavedComponentAt<ObjectSequence>(randomMiddle).children);
+        var goodWordRandom = new EduUtils.GameUtil.Randomizer(WaterLily[0].GetSavedComponentAt<ObjectSequence>(goodGroupIndex).children);
+        var fillerWordRandom = new EduUtils.GameUtil.Randomizer(WaterLily[0].GetSavedComponentAt<ObjectSequence>(fillerGroupIndex).children);
         
         // The word index of the spoken prompt is blocked in both inner randomizers, so no lily
         // shows that exact index.
-        middleLilyRandom.randomRule.addBlock(soundIndex);
-        neutralLilyRandom.randomRule.addBlock(soundIndex);
+        goodWordRandom.randomRule.addBlock(soundIndex);
+        fillerWordRandom.randomRule.addBlock(soundIndex);
         
         
         for (var i = 0; i < WaterLily.Length; i++)
         {
             // Picks the group for this lily first, because the next line reads CurrentChildIndex
             // to choose which word randomizer to draw from.
-            WaterLily[i].setCurrentChildIndex(goodLilyPositions.Contains(i) ? goodGroupIndex : randomMiddle);
-            WaterLily[i].CurrentChild.GetComponent<ObjectSequence>().setCurrentChildIndex(WaterLily[i].CurrentChildIndex == goodGroupIndex ? middleLilyRandom.getRandom() : neutralLilyRandom.getRandom());
+            WaterLily[i].setCurrentChildIndex(goodLilyPositions.Contains(i) ? goodGroupIndex : fillerGroupIndex);
+            WaterLily[i].CurrentChild.GetComponent<ObjectSequence>().setCurrentChildIndex(WaterLily[i].CurrentChildIndex == goodGroupIndex ? goodWordRandom.getRandom() : fillerWordRandom.getRandom());
             // Lilies were scaled to zero when tapped or cleared, so this staggers their
             // reappearance by 0.2 seconds each.
             WaterLily[i].transform.DOScale(1f, 0.35f).SetDelay(0.2f * i);

@@ -196,8 +196,7 @@ public class ParrotFeatherGame : MainGameScript
                 // in.
                 po.transform.DOMove(flyToTarget.position, 1f).SetEase(Ease.Linear);
 
-                SpriteRenderer[] gChildren = goodQuestion.GetComponentsInChildren<SpriteRenderer>(true);
-                foreach (SpriteRenderer goChild in gChildren)
+                foreach (SpriteRenderer goChild in goodQuestion.GetComponentsInChildren<SpriteRenderer>(true))
                 {
                     goChild.DOColor(transparent, 1.2f);
                 }
@@ -211,8 +210,7 @@ public class ParrotFeatherGame : MainGameScript
             answerSound.Stop();
         }
 
-        SpriteRenderer[] fChildren = finalAnswerCadru.GetComponentsInChildren<SpriteRenderer>(true);
-        foreach (SpriteRenderer fChild in fChildren)
+        foreach (SpriteRenderer fChild in finalAnswerCadru.GetComponentsInChildren<SpriteRenderer>(true))
         {
             fChild.DOColor(Color.white, 1.2f);
         }
@@ -277,12 +275,12 @@ public class ParrotFeatherGame : MainGameScript
 
         // Each card draws from its own Randomizer over the answer children. This is meant to deal
         // each card a different marker, which requires the Randomizer not to repeat values.
-        Randomizer ranFeather = new Randomizer(variante[0].answers[0].children);
+        Randomizer featherRandom = new Randomizer(variante[0].answers[0].children);
 
-        Randomizer ranFeatherP = new Randomizer(variante[0].answers[0].children);
+        Randomizer markerRandom = new Randomizer(variante[0].answers[0].children);
 
 
-        Tweener tp = null;
+        Tweener lastSlideTween = null;
         foreach (ParrotAnswerQuestion po in variante)
         {
             // Cards start off-screen at x -17.29, the same spot cards leave to, and slide in to
@@ -290,13 +288,13 @@ public class ParrotFeatherGame : MainGameScript
             po.transform.position = new Vector3(-17.29f, qPositionY[po], 0);
 
             po.answerSequence.CurrentChildIndex = answer.CurrentChildIndex;
-            po.answers[answer.CurrentChildIndex].setCurrentChildIndex(ranFeatherP.getRandom());
+            po.answers[answer.CurrentChildIndex].setCurrentChildIndex(markerRandom.getRandom());
 
-            po.feather.setCurrentChildIndex(ranFeather.getRandom());
+            po.feather.setCurrentChildIndex(featherRandom.getRandom());
 
             Debug.Log(po.answers[answer.CurrentChildIndex].CurrentChildIndex);
 
-            tp = po.transform.DOMoveX(-1.94f, 1f).SetEase(Ease.Linear);
+            lastSlideTween = po.transform.DOMoveX(-1.94f, 1f).SetEase(Ease.Linear);
             foreach (SpriteRenderer goChild in po.GetComponentsInChildren<SpriteRenderer>(true))
             {
                 goChild.color = Color.white;
@@ -307,7 +305,7 @@ public class ParrotFeatherGame : MainGameScript
 
         // Only the last card's tween triggers the spoken answer. All three tweens take the same 1
         // s.
-        tp.OnComplete(answerEnterComplete);
+        lastSlideTween.OnComplete(answerEnterComplete);
         // Counts questions shown, not right answers. A question where the child runs out of lives
         // still counts.
         asked++;

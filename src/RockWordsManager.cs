@@ -67,10 +67,10 @@ public class RockWordsManager : MainGameScript
             //object shapes is nameRow_nameSiblingIndex
             string[] nameParts = target.name.Split('_');
             int row = System.Convert.ToInt32(nameParts[0]);
-            int num = System.Convert.ToInt32(nameParts[1]);
+            int wordKind = System.Convert.ToInt32(nameParts[1]);
 
             // Rows other than currentRow are ignored, so a click ahead or behind does nothing.
-            if(num == 1 && currentRow == row)
+            if(wordKind == 1 && currentRow == row)
             {
                 sManager.Play(goodFXClip);
 
@@ -87,7 +87,7 @@ public class RockWordsManager : MainGameScript
                 currentRow++;
             }
 
-            if (num == 2 && currentRow == row)
+            if (wordKind == 2 && currentRow == row)
             {
                 sManager.Play(badFXClip);
 
@@ -131,14 +131,14 @@ public class RockWordsManager : MainGameScript
         {
             if (mouseEvet.transform.parent != null)
             {
-                Transform parentTransform = mouseEvet.transform;
+                Transform wordTransform = mouseEvet.transform;
                 string[] nameParts = mouseEvet.name.Split('_');
 
                 if (currentRow == int.Parse(nameParts[0]))
                 {
                     // Hides the second-to-last child of the word, its frame, for every word in
                     // the current row (the stone's own children are its word sets).
-                    parentTransform.GetChild(parentTransform.childCount - 2).gameObject.SetActive(false);
+                    wordTransform.GetChild(wordTransform.childCount - 2).gameObject.SetActive(false);
 
                     if (target != mouseEvet.gameObject)
                         mouseEvet.gameObject.SetActive(false);
@@ -165,11 +165,11 @@ public class RockWordsManager : MainGameScript
         if (lastWord == null)
             lastWord = target;
 
-        SpriteRenderer ls = lastWord.GetComponent<SpriteRenderer>();
+        SpriteRenderer lastWordRenderer = lastWord.GetComponent<SpriteRenderer>();
         // Gap between centres is the two half-widths plus 0.25 units, so words sit side by side.
-        float s = target.GetComponent<SpriteRenderer>().bounds.extents.x + ls.bounds.extents.x + 0.25f;
+        float gap = target.GetComponent<SpriteRenderer>().bounds.extents.x + lastWordRenderer.bounds.extents.x + 0.25f;
 
-        float x = currentRow == 1 ? firstWord.transform.position.x : lastWord.transform.position.x + s;
+        float x = currentRow == 1 ? firstWord.transform.position.x : lastWord.transform.position.x + gap;
         Vector3 tp = new Vector3(x, firstWord.position.y + target.transform.localPosition.y);
 
         target.transform.DOMove(tp, 0.5f).SetEase(Ease.Linear);
@@ -250,7 +250,7 @@ public class RockWordsManager : MainGameScript
 
     void CreateRocks(int wordSet)
     {
-        ObjectSequence temp;
+        ObjectSequence rock;
 
         // After the first question a bare stone replaces the beach under the start position; its
         // children are removed so it carries no words.
@@ -265,8 +265,8 @@ public class RockWordsManager : MainGameScript
                 Destroy(child.gameObject);
         }
 
-        temp = Instantiate(rockPrefab, rockPositions.GetChild(0).position, Quaternion.identity);
-        rockOnScreen.Add(temp);
+        rock = Instantiate(rockPrefab, rockPositions.GetChild(0).position, Quaternion.identity);
+        rockOnScreen.Add(rock);
 
         float random = 0;
 
@@ -275,33 +275,33 @@ public class RockWordsManager : MainGameScript
         for (int i = 1; i < rockPositions.childCount; i+=2)
         {
             random = Random.Range(0f, 1f);
-            temp = Instantiate(rockPrefab, random < .5f ? rockPositions.GetChild(i).position : rockPositions.GetChild(i+1).position, Quaternion.identity);
-            rockOnScreen.Add(temp);
+            rock = Instantiate(rockPrefab, random < .5f ? rockPositions.GetChild(i).position : rockPositions.GetChild(i+1).position, Quaternion.identity);
+            rockOnScreen.Add(rock);
 
-            temp = Instantiate(rockPrefab, random < .5f ? rockPositions.GetChild(i + 1).position : rockPositions.GetChild(i).position, Quaternion.identity);
-            rockOnScreen.Add(temp);
+            rock = Instantiate(rockPrefab, random < .5f ? rockPositions.GetChild(i + 1).position : rockPositions.GetChild(i).position, Quaternion.identity);
+            rockOnScreen.Add(rock);
         }
     }
 
     void PutWordOnStone(int wordSet)
     {
-        string last = "";
-        int currentFistWord = 0, lastFirstWord = 0, wordNumber = 0;
+        string lastWordName = "";
+        int wordRow = 0, lastWordRow = 0, wordNumber = 0;
 
         for (int i = 0; i < rockOnScreen.Count; i++)
         {
             rockOnScreen[i].setCurrentChildIndex(wordSet);
-            ObjectSequence tempWord = rockOnScreen[i].CurrentChild.GetComponent<ObjectSequence>();
-            tempWord.setCurrentChildIndex(wordNumber);
+            ObjectSequence word = rockOnScreen[i].CurrentChild.GetComponent<ObjectSequence>();
+            word.setCurrentChildIndex(wordNumber);
             // The row number is read from the word name before "_".
-            currentFistWord = int.Parse(tempWord.CurrentChild.name.Split('_')[0]);
+            wordRow = int.Parse(word.CurrentChild.name.Split('_')[0]);
 
             if (i % 2 == 0)
             {
                 // The second stone of a pair is hidden when its row differs from the one before it
                 // or it repeats the same word, and the word index is stepped back so the next
                 // stone reuses it.
-                if (lastFirstWord != currentFistWord || last == tempWord.CurrentChild.name) {
+                if (lastWordRow != wordRow || lastWordName == word.CurrentChild.name) {
                     if (i != 0)
                     {
                         rockOnScreen[i].gameObject.SetActive(false);
@@ -310,15 +310,15 @@ public class RockWordsManager : MainGameScript
                 }                    
             }
 
-            lastFirstWord = currentFistWord;
+            lastWordRow = wordRow;
             // The word index stops at 8, so stones past that repeat the last word.
             if (wordNumber < 8)
                 wordNumber++;
 
-            if (tempWord.CurrentChild != null)
-            tempWord.CurrentChild.AddComponent<MouseEventSystem>().MouseEvent += doWordClick;
+            if (word.CurrentChild != null)
+            word.CurrentChild.AddComponent<MouseEventSystem>().MouseEvent += doWordClick;
 
-            last = tempWord.CurrentChild.name;
+            lastWordName = word.CurrentChild.name;
         }
     }
 }

@@ -136,10 +136,10 @@ public class SpiderHangmanGame : MainGameScript
 
         for (int i = 0; i < wordChars.Length; i++)
         {
-            int imgOrder = Array.IndexOf(letterMap, wordChars[i].ToString());
+            int letterIndex = Array.IndexOf(letterMap, wordChars[i].ToString());
 
             SpiderLetterBall spawned = Instantiate(ballPrefab);
-            spawned.letter.setCurrentChildIndex(imgOrder);
+            spawned.letter.setCurrentChildIndex(letterIndex);
             // Staggers the balls so they enter one after another, defaultDelay seconds apart.
             spawned.MoveBall(defaultDelay * i);
 
@@ -300,15 +300,15 @@ public class SpiderHangmanGame : MainGameScript
             for (int i = 0; i < onScreenLetters.Count; i++)
             {
                 // Entries are null for balls already destroyed by a correct pick.
-                SpiderLetterBall target2 = onScreenLetters[i];
+                SpiderLetterBall remainingBall = onScreenLetters[i];
 
-                if (target2 != null)
+                if (remainingBall != null)
                 {
-                    target2.tweenMove.Kill();
-                    target2.tweenRotation.Kill();
+                    remainingBall.tweenMove.Kill();
+                    remainingBall.tweenRotation.Kill();
 
-                    delay = ballSpeed.calcTime(target2.transform.position, letterExit.position);
-                    target2.transform.DOMove(letterExit.position, delay).SetEase(Ease.Linear);
+                    delay = ballSpeed.calcTime(remainingBall.transform.position, letterExit.position);
+                    remainingBall.transform.DOMove(letterExit.position, delay).SetEase(Ease.Linear);
 
                     if (extraDelay < delay)
                     {
@@ -320,11 +320,11 @@ public class SpiderHangmanGame : MainGameScript
             // Waits for the slowest remaining ball to reach the exit before destroying them.
             yield return new WaitForSeconds(extraDelay);
 
-            foreach(SpiderLetterBall letter2 in onScreenLetters)
+            foreach(SpiderLetterBall remainingBall in onScreenLetters)
             {
-                if(letter2 != null)
+                if(remainingBall != null)
                 {
-                    GameObject.Destroy(letter2.gameObject);
+                    GameObject.Destroy(remainingBall.gameObject);
                 }
             }
 

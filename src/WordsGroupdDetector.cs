@@ -144,8 +144,8 @@ public class WordsGroupdDetector : MainGameScript
 
         // Separate randomizers per group, so the two logs in a row show different words picked
         // from their own group.
-        GameUtil.Randomizer random1 = new GameUtil.Randomizer(LogsWordsSequence[0].GetSavedComponentAt<ObjectSequence>(goodGroupIndex).children);
-        GameUtil.Randomizer random2 = new GameUtil.Randomizer(LogsWordsSequence[0].GetSavedComponentAt<ObjectSequence>(badGroupIndex).children);
+        GameUtil.Randomizer goodWordRandom = new GameUtil.Randomizer(LogsWordsSequence[0].GetSavedComponentAt<ObjectSequence>(goodGroupIndex).children);
+        GameUtil.Randomizer badWordRandom = new GameUtil.Randomizer(LogsWordsSequence[0].GetSavedComponentAt<ObjectSequence>(badGroupIndex).children);
         // Logs are laid out in rows of two (indices i and i+1). Exactly one log per row gets the
         // right group, chosen at random.
         for (int i = 0; i < LogsWordsSequence.Length; i += 2)
@@ -158,7 +158,7 @@ public class WordsGroupdDetector : MainGameScript
             {
                 LogsWordsSequence[j].setCurrentChildIndex(j == onGoodIndex ? goodGroupIndex : badGroupIndex);
 
-                LogsWordsSequence[j].CurrentChild.GetComponent<ObjectSequence>().setCurrentChildIndex(j == onGoodIndex ? random1.getRandom() : random2.getRandom());
+                LogsWordsSequence[j].CurrentChild.GetComponent<ObjectSequence>().setCurrentChildIndex(j == onGoodIndex ? goodWordRandom.getRandom() : badWordRandom.getRandom());
             }
         }
 
