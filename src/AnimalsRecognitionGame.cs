@@ -65,9 +65,9 @@ public class AnimalsRecognitionGame : MainGameScript
         // animals in the same order as the sentences.
         AnimalRandom = new Randomizer(AnimalsSequence[0].children);
         SentenceRandom = new Randomizer(SentenceSequence.children);
-        foreach(ObjectSequence obj in AnimalsSequence)
+        foreach(ObjectSequence animal in AnimalsSequence)
         {
-            obj.gameObject.GetOrAddComponent<SequenceMouseEvent>().MouseEvent += DoAnimalClick;
+            animal.gameObject.GetOrAddComponent<SequenceMouseEvent>().MouseEvent += DoAnimalClick;
         }
         StartGame();
     }
@@ -93,16 +93,16 @@ public class AnimalsRecognitionGame : MainGameScript
 
     void PutQ()
     {
-        Index TempIndex;
+        Index sentenceKey;
         // Draws again until it gets a sentence not yet asked; if ToAsk is above the sentence
         // count, this loop never ends.
         do
         {
             sentenceIndex = SentenceRandom.getRandom(false);
-            TempIndex = new Index() { s_Index = sentenceIndex };
-        } while (UsedSentence.Contains(TempIndex));
+            sentenceKey = new Index() { s_Index = sentenceIndex };
+        } while (UsedSentence.Contains(sentenceKey));
         List<int> UsedBadIndex = new List<int>();
-        UsedSentence.Add(TempIndex);
+        UsedSentence.Add(sentenceKey);
         SentenceSequence.setCurrentChildIndex(sentenceIndex);
         goodPosIndex = GoodAnimalPosRnd.getRandom(false);
 

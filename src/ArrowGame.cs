@@ -159,14 +159,14 @@ public class ArrowGame : MainGameScript
             arrow.gameObject.SetActive(false);
             Transform hitArrow = Instantiate(hitArrowPrefab, arrow.position, Quaternion.identity);
             _spawnedArrows.Add(hitArrow.gameObject);
-            int offset = 1;
+            int side = 1;
             // Arrows landing right of centre are mirrored so they lean toward the middle.
             if (hitArrow.position.x > 0)
             {
-                offset = -1;
+                side = -1;
                 hitArrow.GetComponent<SpriteRenderer>().flipX = true;
             }
-            hitArrow.transform.rotation = Quaternion.Euler(new Vector3(0, offset * 65, offset * 35));
+            hitArrow.transform.rotation = Quaternion.Euler(new Vector3(0, side * 65, side * 35));
         });
 
         yield return new WaitForSeconds(1.1f);

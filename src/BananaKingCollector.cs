@@ -92,8 +92,7 @@ public class BananaKingCollector : MainGameScript {
 		}
 		goodAnswr = false;
 		goodTreeIndex = GoodTreeRandom.getRandom();
-		var tmpSentence = GoodSentenceRandom.getRandom();
-		TreeSentenceSequence[goodTreeIndex].setCurrentChildIndex(tmpSentence);
+		TreeSentenceSequence[goodTreeIndex].setCurrentChildIndex(GoodSentenceRandom.getRandom());
 		Debug.Log(TreeSentenceSequence[goodTreeIndex].CurrentChild.name);
 		for (int i = 0; i < TreeSentenceSequence.Length; i++)
 		{
@@ -160,19 +159,19 @@ public class BananaKingCollector : MainGameScript {
 				// ends; the click lock ensures that.
 				Banane[targetIndex].transform.DOShakeRotation(d, str, vibr).OnComplete(
 					()=>{
-                        var tempBanana = Instantiate(Banana, new Vector3(TreeSentenceSequence[targetIndex].transform.position.x, posY, 0F), Quaternion.identity);
+                        var fallingBanana = Instantiate(Banana, new Vector3(TreeSentenceSequence[targetIndex].transform.position.x, posY, 0F), Quaternion.identity);
 
-						tempBanana.setCurrentChildIndex(0);
+						fallingBanana.setCurrentChildIndex(0);
 						Vector2 to = good ? Cos.transform.position : tarzanHead.position;
 
-						tempBanana.transform.DOMove(to, 0.5F).OnComplete(
+						fallingBanana.transform.DOMove(to, 0.5F).OnComplete(
 							()=>{
 								if(good)
 								{
 									Tarzan.setCurrentChildIndex(1);
 									Instantiate(starsFX, TreeSentenceSequence[goodTreeIndex].transform.position, Quaternion.identity);
 									Instantiate(bananaFX, to, Quaternion.identity);
-									Destroy(tempBanana.gameObject);
+									Destroy(fallingBanana.gameObject);
 									foreach (var t in TreeSentenceSequence)
 									{
 										t.transform.DOMoveY(7F, 0.5F).SetEase(Ease.InOutBack);
@@ -188,7 +187,7 @@ public class BananaKingCollector : MainGameScript {
 									Instantiate(hitFX, tarzanHead.position, Quaternion.identity);
 									BadFXClip.Play();
 									// The 1 s delay keeps the banana visible on the hit.
-									Destroy(tempBanana.gameObject, 1F);
+									Destroy(fallingBanana.gameObject, 1F);
 									Invoke("ResetTarzanPosition", 1F);
 								}
 							}

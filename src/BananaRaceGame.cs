@@ -151,8 +151,8 @@ public class BananaRaceGame : MainGameScript {
 
             // The current word is blocked here, so only the first three flags carry it and the
             // rest are other words.
-            Randomizer leftRight = new Randomizer(0, 13, false);
-			leftRight.randomRule.addBlock(WordBoxRandom.randomRule.getLastBlock());
+            Randomizer otherWordRandom = new Randomizer(0, 13, false);
+			otherWordRandom.randomRule.addBlock(WordBoxRandom.randomRule.getLastBlock());
 			for (int i = 0; i < maxFlagsPerRound; i++) {
 				if (i < 3)
 				{
@@ -160,7 +160,7 @@ public class BananaRaceGame : MainGameScript {
 				}
 				else
 				{
-					InitIndexes.Add(leftRight.getRandom());
+					InitIndexes.Add(otherWordRandom.getRandom());
 				}
 			}
 			// Shuffling scatters the three matching flags among the others in the launch order.

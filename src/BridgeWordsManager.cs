@@ -33,8 +33,8 @@ public class BridgeWordsManager : MainGameScript
     public int toAsk;
     [ReadOnly] public int asked = 0;
 
-    GameObject oldtempBoardSet;
-    GameObject newTempBoardSet;
+    GameObject oldBoardSet;
+    GameObject newBoardSet;
     
     private Randomizer randomQuestionGroup;
     private Randomizer[] wordRandoms;
@@ -63,11 +63,11 @@ public class BridgeWordsManager : MainGameScript
         goodFXClip = sManager.addSound(goodFX,"SFX");
         badFXClip = sManager.addSound(badFX, "SFX");
         
-        var wordRandoms1 = boardPrefab.transform.GetChild(0).GetComponent<ObjectSequence>();
-        wordRandoms = new Randomizer[wordRandoms1.children.Length];
+        var wordGroups = boardPrefab.transform.GetChild(0).GetComponent<ObjectSequence>();
+        wordRandoms = new Randomizer[wordGroups.children.Length];
         for (var i =  0; i < wordRandoms.Length; i++)
         {
-            wordRandoms[i] = new Randomizer(wordRandoms1.GetSavedComponentAt<ObjectSequence>(i).children);
+            wordRandoms[i] = new Randomizer(wordGroups.GetSavedComponentAt<ObjectSequence>(i).children);
         }
         
         randomQuestionGroup = new Randomizer(questionGroup.children);
@@ -106,8 +106,8 @@ public class BridgeWordsManager : MainGameScript
     
     void CreateBoardsSet ()
     {
-        oldtempBoardSet = newTempBoardSet;
-        newTempBoardSet = CreateBoards();
+        oldBoardSet = newBoardSet;
+        newBoardSet = CreateBoards();
         StartCoroutine(MoveBoardSet());
         StartCoroutine(MoveMouse());
     }
@@ -187,7 +187,7 @@ public class BridgeWordsManager : MainGameScript
     private void SkipFirstRow(GameObject board)
     {
         ClearCurrentRow(board);
-        foot.CreateCharacterFoot(board, newTempBoardSet);
+        foot.CreateCharacterFoot(board, newBoardSet);
     }
 
     private void SetWordColor(ObjectSequence board, Color color)
@@ -213,7 +213,7 @@ public class BridgeWordsManager : MainGameScript
                     sManager.Play(goodFXClip);
                     canClick = false;
                     rowToAsk++;
-                    foot.CreateCharacterFoot(target, newTempBoardSet);
+                    foot.CreateCharacterFoot(target, newBoardSet);
                     ClearCurrentRow(target);
                     wordClickBad.Clear();
                     Debug.Log("good");
@@ -263,14 +263,14 @@ public class BridgeWordsManager : MainGameScript
         {
             // The first set appears in place; later sets slide in while the old one slides down
             // and is destroyed.
-            newTempBoardSet.transform.position = Vector3.zero;
+            newBoardSet.transform.position = Vector3.zero;
         }
         else
         {
-            newTempBoardSet.transform.DOMoveY(0f, 2f).SetEase(Ease.Linear);
-            oldtempBoardSet.transform.DOMoveY(-10.85f, 2f).SetEase(Ease.Linear);
+            newBoardSet.transform.DOMoveY(0f, 2f).SetEase(Ease.Linear);
+            oldBoardSet.transform.DOMoveY(-10.85f, 2f).SetEase(Ease.Linear);
             yield return new WaitForSeconds(2);
-            Destroy(oldtempBoardSet.gameObject);
+            Destroy(oldBoardSet.gameObject);
         }
     }
 
@@ -293,8 +293,8 @@ public class BridgeWordsManager : MainGameScript
 
     private void ClearCurrentRow(GameObject target)
     {
-        var bridgeBoardWordsComponenr = target.GetComponent<ObjectSequence>();
-        var i = boardsOnScreen.IndexOf(bridgeBoardWordsComponenr);
+        var board = target.GetComponent<ObjectSequence>();
+        var i = boardsOnScreen.IndexOf(board);
         // Removes the words from both boards of the row. The partner is found by flipping the
         // index parity, 0 with 1 and 2 with 3.
         Destroy(boardsOnScreen[i % 2 == 0 ? i + 1 : i - 1].transform.GetChild(0).gameObject);

@@ -71,8 +71,8 @@ public class PaintBallMain : MainGameScript
 			Boxes[i].gameObject.AddComponent<ColliderEventSystem>().TriggerEntered += BulletHit;
 		}
 
-		foreach (Transform body in Bodyes) {
-			body.gameObject.AddComponent<ColliderEventSystem>().TriggerEntered += bodyHit;
+		foreach (Transform bodyPart in Bodyes) {
+			bodyPart.gameObject.AddComponent<ColliderEventSystem>().TriggerEntered += bodyHit;
 		}
 
 		fScreen = FadeScreen.CreateFadeScreen(FadeState.INVISIBLE, "foreground9");
@@ -126,14 +126,14 @@ public class PaintBallMain : MainGameScript
 
 		// The int overload excludes the upper bound, so this is always 1 or 2 good words.
 		maxGoodWords = Random.Range(1, 3);
-		Randomizer objectRandomize = new Randomizer (Boxes, false);
+		Randomizer boxRandom = new Randomizer (Boxes, false);
 		List<int> goodBoxIndex = new List<int>();
 
 		for(int j = 0; j < maxGoodWords; j++)
 		{
 			// getRandom(false) is called once per good word; goodBoxIndex.Contains handles a box
 			// picked twice, though CheckGame still counts maxGoodWords.
-			goodBoxIndex.Add(objectRandomize.getRandom(false));
+			goodBoxIndex.Add(boxRandom.getRandom(false));
 		}
 
 		for(int i = 0; i < Boxes.Length; i++)
@@ -144,13 +144,13 @@ public class PaintBallMain : MainGameScript
 			Boxes[i].transform.position = BoxesInitPosition[i];
 			// Child 3 is the paint splash and child 4 the word; BulletHit reads the same indexes.
 			Boxes[i].transform.GetChild(3).gameObject.SetActive(false);
-			ObjectSequence nword = Instantiate(Words, Boxes[i].transform.position, Quaternion.identity);
-			nword.setCurrentChildIndex(goodBoxIndex.Contains(i) ? 0 : 1);
-			nword.transform.SetParent(Boxes[i]);
-			nword.transform.localPosition = new Vector3(0,-0.2f, 0);
-			nword.GetCurrentSavedComponent<ObjectSequence>().
+			ObjectSequence word = Instantiate(Words, Boxes[i].transform.position, Quaternion.identity);
+			word.setCurrentChildIndex(goodBoxIndex.Contains(i) ? 0 : 1);
+			word.transform.SetParent(Boxes[i]);
+			word.transform.localPosition = new Vector3(0,-0.2f, 0);
+			word.GetCurrentSavedComponent<ObjectSequence>().
 					setCurrentChildIndex(goodBoxIndex.Contains(i) ? goodRandom.getRandom(false) : badRandom.getRandom(false));
-			SpawnedWords.Add(nword);
+			SpawnedWords.Add(word);
 		}
 		canHit = true;
 		Debug.Log("Ask for " +  (Boxes.Length - goodBoxIndex.Count).ToString() + " bad boxes and " + goodBoxIndex.Count.ToString() + " good boxes!");
@@ -168,15 +168,15 @@ public class PaintBallMain : MainGameScript
 		if(!this.canHit || BadShoots.Contains(eventTarget.transform))
 			return;
 		this.canHit = false;
-		ObjectSequence qObj = eventTarget.transform.GetChild(4).GetComponent<ObjectSequence>();
+		ObjectSequence boxWord = eventTarget.transform.GetChild(4).GetComponent<ObjectSequence>();
 
-		ObjectSequence haOject = eventTarget.transform.GetChild(3).GetComponent<ObjectSequence>();
-		haOject.gameObject.SetActive(true);
-		haOject.setCurrentChildIndex(other.GetComponent<ObjectSequence>().CurrentChildIndex);
+		ObjectSequence paintSplash = eventTarget.transform.GetChild(3).GetComponent<ObjectSequence>();
+		paintSplash.gameObject.SetActive(true);
+		paintSplash.setCurrentChildIndex(other.GetComponent<ObjectSequence>().CurrentChildIndex);
 
 		// A good word is tagged by "good" in its child name; shooting it costs a life but unlocks
 		// hitting again at once.
-		if(qObj.CurrentChild.name.Contains("good"))
+		if(boxWord.CurrentChild.name.Contains("good"))
 		{
       sManager.Play (badFXClip);
       this.canHit = true;

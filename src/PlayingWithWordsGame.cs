@@ -35,7 +35,7 @@ public class PlayingWithWordsGame : MainGameScript
     /// asked counts started rounds from -1, so the first DoStart makes it 0 and the game ends after
     /// the second full round (asked &gt;= 1).
     /// </summary>
-    private int asked = -1, PlatfromAnimalIndex, listIndex, MaxIndex;
+    private int asked = -1, PlatfromAnimalIndex, listIndex, correctPicks;
     private List<GameObject> badClick = new List<GameObject>();
     /// <summary>
     /// UsedAnimals is never cleared, so pictures do not repeat across rounds; with 22 pictures the
@@ -86,7 +86,7 @@ public class PlayingWithWordsGame : MainGameScript
 
     private void DoStart()
     {
-        // listIndex points at the next expected entry of GoodSortList and MaxIndex counts correct
+        // listIndex points at the next expected entry of GoodSortList and correctPicks counts correct
         // picks; both restart with every round.
         GoodSortList.Clear(); listIndex = 0;
 
@@ -110,7 +110,7 @@ public class PlayingWithWordsGame : MainGameScript
             Platforms[i].GetComponent<PolygonCollider2D>().enabled = true;
         }
 
-        asked++; MaxIndex = 0;
+        asked++; correctPicks = 0;
         // Sorted ascending, so the expected order is the picture index, e.g. platforms showing 14,
         // 3, 9 must be clicked 3, 9, 14.
         GoodSortList.Sort();
@@ -140,7 +140,7 @@ public class PlayingWithWordsGame : MainGameScript
                 target.GetComponent<PolygonCollider2D>().enabled = false;
 
                 Debug.Log("Good!");
-                MaxIndex++; listIndex++;
+                correctPicks++; listIndex++;
                 isCorect = true;
 
                 DoFly(index);
@@ -195,7 +195,7 @@ public class PlayingWithWordsGame : MainGameScript
                         // After the last platform, either ends the game or, on the first round,
                         // slides the top bar out and starts a second round; canClick is reset to
                         // false so nothing is clicked meanwhile.
-                        if (MaxIndex >= Platforms.Length)
+                        if (correctPicks >= Platforms.Length)
                             if (asked >= 1) Invoke("DoEndGame", 0.5f);
                             else
                             {
