@@ -29,13 +29,13 @@ public class FazanGame : MainGameScript
     /// <summary>
     /// Slot in leftTransforms where each step's header copy is placed, one entry per header step.
     /// </summary>
-    private readonly int[] _qIndexes = { 0, 2, 5 };
+    private readonly int[] _headerSlots = { 0, 2, 5 };
     [SerializeField] ObjectSequence[] leftTransforms;
     /// <summary>
     /// Slot in leftTransforms that the chosen answer fills for each step; must stay the same length
     /// as _setHeaders.
     /// </summary>
-    private readonly int[] _tIndexes = { 1, 3, 6 };
+    private readonly int[] _answerSlots = { 1, 3, 6 };
     [SerializeField] ObjectSequence[] sets;
     [SerializeField] ParticleSystemCleaner starsFX;
 
@@ -141,8 +141,8 @@ public class FazanGame : MainGameScript
         if (type == MouseEventType.MOUSE_CLICK && _canClick && !alreadyClicked.Contains(target))
         {
             // Reads the first child of the clicked holder, which SpawnSet placed there.
-            GameObject correcAns = target.transform.GetChild(0).gameObject;
-            if (correcAns.name == "GoodAnswer")
+            GameObject clickedAnswer = target.transform.GetChild(0).gameObject;
+            if (clickedAnswer.name == "GoodAnswer")
             {
                 // Blocks further clicks until the tween completes and the next step or set is
                 // spawned.
@@ -151,9 +151,9 @@ public class FazanGame : MainGameScript
                 Instantiate(starsFX, target.transform.position, Quaternion.identity);
                 _goodFXClip.Play();
                 Transform holder =
-                    Instantiate(correcAns.transform, leftTransforms[_tIndexes[_currentHeaderIndex]].transform.position, Quaternion.identity);
+                    Instantiate(clickedAnswer.transform, leftTransforms[_answerSlots[_currentHeaderIndex]].transform.position, Quaternion.identity);
                 _spawnedObjects.Add(holder.gameObject);
-                leftTransforms[_tIndexes[_currentHeaderIndex]].gameObject.SetActive(false);
+                leftTransforms[_answerSlots[_currentHeaderIndex]].gameObject.SetActive(false);
                 holder.DOScale(1, 0.5f)
                     .From(0).
                     SetEase(Ease.OutBack).OnComplete(()=>{
@@ -219,9 +219,9 @@ public class FazanGame : MainGameScript
         holder.transform.DOScale(1, 0.5f)
             .From(0).
             SetEase(Ease.OutBack).SetDelay(0.5f);
-        holder.transform.position = leftTransforms[_qIndexes[_currentHeaderIndex]].transform.position;
-        foreach (var to in leftTransforms)
-            to.setCurrentChildIndex(UnityEngine.Random.Range(1, 3));
-        leftTransforms[_qIndexes[_currentHeaderIndex]].gameObject.SetActive(false);
+        holder.transform.position = leftTransforms[_headerSlots[_currentHeaderIndex]].transform.position;
+        foreach (var slot in leftTransforms)
+            slot.setCurrentChildIndex(UnityEngine.Random.Range(1, 3));
+        leftTransforms[_headerSlots[_currentHeaderIndex]].gameObject.SetActive(false);
     }
 }

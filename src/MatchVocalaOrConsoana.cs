@@ -43,10 +43,9 @@ public class MatchVocalaOrConsoana : MainGameScript
         sManager = SoundManager.getInstance();
         goodFXClip = sManager.addSound(goodFX, "SFX");
         badFXClip = sManager.addSound(badFX, "SFX");
-        foreach (GameObject obj in boxes)
+        foreach (GameObject box in boxes)
         {
-            MouseEventSystem mes = obj.AddComponent<MouseEventSystem>();
-            mes.MouseEvent += BoxClicked;
+            box.AddComponent<MouseEventSystem>().MouseEvent += BoxClicked;
         }
         // Children 0 to 7 of the letter sequence are treated as vowels and the rest as consonants;
         // the check in BoxClicked uses the same split at 8.
@@ -92,9 +91,9 @@ public class MatchVocalaOrConsoana : MainGameScript
             {
                 canClick = false;
                 //// de unde obiectul nostru a fost apasat
-                int bIndex = System.Array.IndexOf(boxes, target);
+                int boxIndex = System.Array.IndexOf(boxes, target);
                 //// verificam daca este bun click sau nu
-                if ((bIndex == 0 && letterIndex < 8) || (bIndex == 1 && letterIndex >= 8))
+                if ((boxIndex == 0 && letterIndex < 8) || (boxIndex == 1 && letterIndex >= 8))
                 {
                     //// daca am ajuns aici click bun
                     sManager.Play(goodFXClip);
@@ -102,8 +101,8 @@ public class MatchVocalaOrConsoana : MainGameScript
                     Debug.Log("Good click!");
                     Instantiate(starsFX, target.transform.position, Quaternion.identity);
                     //// apoi ii dam drumul animatiei 
-                    Vector3 gifPosition = new Vector3(target.transform.position.x, target.transform.position.y - 3);
-                    letter.transform.DOJump(gifPosition, 7f, 1, moveTime
+                    Vector3 jumpTarget = new Vector3(target.transform.position.x, target.transform.position.y - 3);
+                    letter.transform.DOJump(jumpTarget, 7f, 1, moveTime
                         ).SetEase(Ease.Linear).OnComplete(() => {
                             // Changes the bush sorting layer before the drop, then
                             // GoodMoveComplete restores foreground2.

@@ -180,13 +180,11 @@ public class SquirrelPuzzleLevel : MonoBehaviour
     }
     private void DispachCompleteNextLevelComplete()
     {
-        var handler = NextLevel;
-        handler?.Invoke(this);
+        NextLevel?.Invoke(this);
     }
     private void DispachCompleteWrongCharacterFall()
     {
-        var handler = WrongCharacterFall;
-        handler?.Invoke(this);
+        WrongCharacterFall?.Invoke(this);
     }
     public void EndGame()
     {

@@ -25,7 +25,7 @@ public class SquirrelPuzzleManager : MainGameScript
 
     private DrawLine drawLine;
     private LineCollider lineCollider;
-    private SquirrelPuzzleLevel levelCharacters;
+    private SquirrelPuzzleLevel activeLevel;
 
     private FadeScreen fadeScreen;
 
@@ -66,25 +66,25 @@ public class SquirrelPuzzleManager : MainGameScript
             drawLine.gameStart = true;
             drawLine.canDraw = false;
             canTakeLife = true;
-            levelCharacters = levels.CurrentChild.GetComponent<SquirrelPuzzleLevel>();
+            activeLevel = levels.CurrentChild.GetComponent<SquirrelPuzzleLevel>();
             // Handlers are removed before being added, so repeated Start clicks don't subscribe
             // twice.
-            levelCharacters.NextLevel -= LoadNextLevel;
-            levelCharacters.WrongCharacterFall -= FallOut;
-            levelCharacters.NextLevel += LoadNextLevel;
-            levelCharacters.WrongCharacterFall += FallOut;
-            foreach (ObjectSequence characterObj in levelCharacters.characters)
+            activeLevel.NextLevel -= LoadNextLevel;
+            activeLevel.WrongCharacterFall -= FallOut;
+            activeLevel.NextLevel += LoadNextLevel;
+            activeLevel.WrongCharacterFall += FallOut;
+            foreach (ObjectSequence characterObj in activeLevel.characters)
             {
                 characterObj.CurrentChild.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Dynamic;
             }
         }
     }
-    private void FallOut(SquirrelPuzzleLevel arg0)
+    private void FallOut(SquirrelPuzzleLevel level)
     {
-        levelCharacters.ResetLevel();
+        activeLevel.ResetLevel();
         ClearScreenOfLines();
         TakeLife();
-        CanDraw();
+        EnableDrawing();
     }
 
     private void TakeLife()
@@ -106,7 +106,7 @@ public class SquirrelPuzzleManager : MainGameScript
         }
     }
 
-    private void LoadNextLevel(SquirrelPuzzleLevel arg0)
+    private void LoadNextLevel(SquirrelPuzzleLevel level)
     {
         // Ignores completion while a fade is running.
         if (fadeScreen.CurrentState == FadeState.INVISIBLE)
@@ -136,9 +136,9 @@ public class SquirrelPuzzleManager : MainGameScript
     {
         if (type == MouseEventType.MOUSE_UP && canClick == true)
         {
-            CanDraw();
-            levelCharacters = levels.CurrentChild.GetComponent<SquirrelPuzzleLevel>();
-            levelCharacters.ResetLevel();
+            EnableDrawing();
+            activeLevel = levels.CurrentChild.GetComponent<SquirrelPuzzleLevel>();
+            activeLevel.ResetLevel();
             Debug.Log("Restart");
             ClearScreenOfLines();
         }
@@ -165,8 +165,8 @@ public class SquirrelPuzzleManager : MainGameScript
         // asked counts levels shown, so the game ends after toAsk levels.
         if (asked > toAsk)
         {
-            // levelCharacters is set only in doStart or doRestart.
-            levelCharacters.EndGame();
+            // activeLevel is set only in doStart or doRestart.
+            activeLevel.EndGame();
             Debug.Log("END GAME GOOD");
             die(GOOD_GAME);
             return;
@@ -174,10 +174,10 @@ public class SquirrelPuzzleManager : MainGameScript
         levels.setCurrentChildIndex(currentLevel);
         levels.CurrentChild.gameObject.SetActive(true);
 
-        CanDraw();
+        EnableDrawing();
     }
 
-    private void CanDraw()
+    private void EnableDrawing()
     {
         drawLine.canDraw = true;
         lineCollider.canPutCollider = true;

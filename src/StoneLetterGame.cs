@@ -33,10 +33,10 @@ public class StoneLetterGame : MainGameScript
     public bool canClick;
     int typeIndex = 0;
     List<int> BadTargets;
-    int clickedStoneIndex = 0;
+    int clearedStones = 0;
     int RoundIndex = 0;
     public int failureIndex;
-    bool effect = false;
+    bool roundEndPending = false;
 
 
     SoundManager sManager;
@@ -53,10 +53,9 @@ public class StoneLetterGame : MainGameScript
         selector.Init();
         selector.PlayerSelected += SelectedDone;
         selector.CanClick += StartDone;
-        foreach (ObjectSequence obj in StoneSequence)
+        foreach (ObjectSequence stone in StoneSequence)
         {
-            SequenceMouseEvent osme = obj.gameObject.AddComponent<SequenceMouseEvent>();
-            osme.MouseEvent += StoneClickEvent;
+            stone.gameObject.AddComponent<SequenceMouseEvent>().MouseEvent += StoneClickEvent;
         }
     }
 
@@ -107,7 +106,7 @@ public class StoneLetterGame : MainGameScript
         {
             if (canClick)
             {
-                if (clickedStoneIndex == 0)
+                if (clearedStones == 0)
                 {
                     // With an even number of stones the first stone of a round picks which type starts
                     // the alternation; with an odd number the vowels, dealt one more, must start.
@@ -123,7 +122,7 @@ public class StoneLetterGame : MainGameScript
                 if (target.CurrentChildIndex == typeIndex)
                 {
                     sManager.Play(goodFXClip);
-                    clickedStoneIndex++;
+                    clearedStones++;
                     target.gameObject.SetActive(false);
                     // After a correct stone, wrong marks are cleared because the expected type has
                     // flipped.
@@ -132,8 +131,8 @@ public class StoneLetterGame : MainGameScript
                     AnimalSequence.GetCurrentSavedComponent<ObjectSequence>().
                         setCurrentChildIndex(typeIndex + 1);
 
-                    if (clickedStoneIndex >= StoneSequence.Length)
-                        effect = true;
+                    if (clearedStones >= StoneSequence.Length)
+                        roundEndPending = true;
                     ParticleSystemCleaner psc = Instantiate(poofFX, target.transform.position, Quaternion.identity);
                     psc.ParticleSystemDone += DoneEffect;
                 }
@@ -157,9 +156,9 @@ public class StoneLetterGame : MainGameScript
 
     void DoneEffect(ParticleSystemEvent target)
     {
-        if (clickedStoneIndex >= StoneSequence.Length && effect)
+        if (clearedStones >= StoneSequence.Length && roundEndPending)
         {
-            effect = false;
+            roundEndPending = false;
             //Record our selected character is done
             PodiumStats.Add(AnimalSequence.CurrentChild.name, failureIndex);
             // RoundIndex is increased on each selection, so the third completed round shows the
@@ -172,7 +171,7 @@ public class StoneLetterGame : MainGameScript
             {
                 Debug.Log("Good. Level end. Load panel!");
                 failureIndex = 0;
-                clickedStoneIndex = 0;
+                clearedStones = 0;
                 selector.Init();
             }
         }
@@ -180,21 +179,21 @@ public class StoneLetterGame : MainGameScript
 
     void ShowPodium()
     {
-        foreach (KeyValuePair<string, int> i in PodiumStats)
+        foreach (KeyValuePair<string, int> entry in PodiumStats)
         {
-            Debug.Log(i.Key + " - " + i.Value);
+            Debug.Log(entry.Key + " - " + entry.Value);
         }
         // sortedValues is built and sorted but never read afterwards.
         List<int> sortedValues = PodiumStats.Values.ToList();
         sortedValues.Sort();
         Podium.gameObject.SetActive(true);
-        var toDo = Podium.GetComponentsInChildren<ObjectSequence>();
+        var podiumSequences = Podium.GetComponentsInChildren<ObjectSequence>();
         // Every podium sequence draws from a randomizer built on the first one's children, so they
         // need matching child counts.
-        Randomizer rnd = new Randomizer(toDo[0].children);
-        foreach (var obj in toDo)
+        Randomizer rnd = new Randomizer(podiumSequences[0].children);
+        foreach (var sequence in podiumSequences)
         {
-            obj.setCurrentChildIndex(
+            sequence.setCurrentChildIndex(
                 rnd.getRandom());
         }
         Invoke("EndGame", 2);

@@ -27,7 +27,7 @@ public class TarzanNameGame : MainGameScript
     private List<SoundClip> allSounds;
 
     private Randomizer[] questionRandom;
-    private Randomizer randomizerRandom;
+    private Randomizer questionRangeRandom;
 
     private SoundManager sManager;
     private SoundClip goodFXClip;
@@ -58,7 +58,7 @@ public class TarzanNameGame : MainGameScript
         };
         // Picks which of the two ranges a question comes from, so true and false answers are drawn
         // at roughly equal odds whatever the size of each range.
-        randomizerRandom = new Randomizer(0, 1, true);
+        questionRangeRandom = new Randomizer(0, 1, true);
         
         replayBtn.AddComponent<MouseEventSystem>().MouseEvent += doReplayClick;
         trueButton.AddComponent<MouseEventSystem>().MouseEvent += answerButtonClick;
@@ -79,12 +79,12 @@ public class TarzanNameGame : MainGameScript
                 if (canClick == true)
                 {
                     target.transform.DOShakeRotation(0.5f, 10, 10, 90f, true);
-                    bool targetBool = target == trueButton;
+                    bool isTrueButton = target == trueButton;
                     canClick = false;
                     // An answer is correct when "index is in the true range" matches the button
                     // pressed, e.g. index 3 with the true button, or index 12 with the false
                     // button.
-                    if (currentSoundIndex < 8 == targetBool)
+                    if (currentSoundIndex < 8 == isTrueButton)
                     {
                         sManager.Play(goodFXClip);
                         Debug.Log("good click");
@@ -162,7 +162,7 @@ public class TarzanNameGame : MainGameScript
     
     void putQ()
     {
-        currentSoundIndex = questionRandom[randomizerRandom.getRandom()].getRandom();
+        currentSoundIndex = questionRandom[questionRangeRandom.getRandom()].getRandom();
         
         Debug.Log("asking for: "+currentSoundIndex +" witch is: "+( currentSoundIndex<8?"correct":"wrong"));
        

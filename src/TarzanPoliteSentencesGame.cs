@@ -61,9 +61,9 @@ public class TarzanPoliteSentencesGame : MainGameScript
             // Old signs are replaced only while the screen is fully covered, so the swap is never
             // seen.
             case FadeState.VISIBLE:
-                foreach (var obj in _spawnedObjects)
+                foreach (var pancart in _spawnedObjects)
                 {
-                    Destroy(obj.gameObject);
+                    Destroy(pancart.gameObject);
                 }
                 SpawnObjects();
                 break;
@@ -101,15 +101,15 @@ public class TarzanPoliteSentencesGame : MainGameScript
 
         // Spreads the signs evenly over 8 units from y=4 downwards; e.g. 5 signs gives a spacing
         // of 2 (4, 2, 0, -2, -4). amount is never 1, so the division is never by zero.
-        var distance = Mathf.Abs(8f) / (amount - 1);
+        var distance = 8f / (amount - 1);
         _spawnedObjects = new List<Pancart>();
         for (var i = 0; i < amount; i++)
         {
-            var newPos = 4 - i * distance;
-            var pos = new Vector3(1.1f, newPos, 0f);
-            var obj = Instantiate(pancartPrefab, pos, Quaternion.identity);
-            obj.OnPancartClicked += CheckClickedTarget;
-            _spawnedObjects.Add(obj);
+            var y = 4 - i * distance;
+            var pos = new Vector3(1.1f, y, 0f);
+            var pancart = Instantiate(pancartPrefab, pos, Quaternion.identity);
+            pancart.OnPancartClicked += CheckClickedTarget;
+            _spawnedObjects.Add(pancart);
         }
         InitializePancarts();
     }
@@ -120,13 +120,12 @@ public class TarzanPoliteSentencesGame : MainGameScript
         // at random positions on screen.
         ArrayUtils.randomizeList(ref _spawnedObjects);
         var leftNumbers = _goodSentenceRandom.randomRule.getNumbersLeft();
-        var badSentences = new Randomizer(2, 3).getRandom();
-        // In spite of its name, badSentences is the number of polite signs: 2 or 3, capped by the
-        // polite sentences still unused so that none repeats.
-        badSentences = Mathf.Min(badSentences, leftNumbers);
+        var politeSignCount = new Randomizer(2, 3).getRandom();
+        // 2 or 3 polite signs, capped by the polite sentences still unused so that none repeats.
+        politeSignCount = Mathf.Min(politeSignCount, leftNumbers);
         for (var i = 0; i < _spawnedObjects.Count; i++)
         {
-            var index = i < badSentences
+            var index = i < politeSignCount
                 ? _goodSentenceRandom.getRandom()
                 : _badSentenceRandom.getRandom();
             _spawnedObjects[i].SetSequence(index);
@@ -167,19 +166,19 @@ public class TarzanPoliteSentencesGame : MainGameScript
     
     private void CheckPancarts()
     {
-        // isAllGood is true when at least one polite sign is still unchecked; the round ends only
-        // when it stays false.
-        var isAllGood = false;
+        // True when at least one polite sign is still unchecked; the round ends only when it stays
+        // false.
+        var politeSignLeft = false;
         foreach (var pancart in _spawnedObjects)
         {
             if (pancart.State == Pancart.PancartState.UNCHECKED  && pancart.PancartSeqeunce.CurrentChildIndex < 10)
             {
-                isAllGood = true;
+                politeSignLeft = true;
                 break;
             }
         }
 
-        if (!isAllGood)
+        if (!politeSignLeft)
         {
             Debug.Log("All good sentences are found");
             _canClick = false;

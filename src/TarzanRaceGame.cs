@@ -59,7 +59,7 @@ public class TarzanRaceGame : MainGameScript
         path = Car.GetTween();
         delay = Random.Range(stoneSpawnDelayMinTime, stoneSpawnDelayMaxTime);
         Invoke(nameof(GetPathPoint), delay);
-        path.OnStepComplete(GetLoopNumber);
+        path.OnStepComplete(OnLoopComplete);
     }
     
     void GetPathPoint()
@@ -99,7 +99,7 @@ public class TarzanRaceGame : MainGameScript
         Invoke(nameof(GetPathPoint), delay);
     }
 
-    void GetLoopNumber()
+    void OnLoopComplete()
     {
         loops++;
         Debug.Log(loops);

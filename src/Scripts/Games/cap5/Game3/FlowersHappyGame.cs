@@ -90,11 +90,11 @@ namespace Scripts.Games.cap5.Game3
         private void DoAsk()
         {
             var flowerCorrect = groupRandomizer.getRandom();
-            Randomizer flowerRandomize = new Randomizer(flowers[0].GroupSequence.children);
+            Randomizer distractorRandom = new Randomizer(flowers[0].GroupSequence.children);
             // A fresh randomizer each round, blocked on the answer so neither distractor repeats
             // it.
-            flowerRandomize.randomRule.addBlock(flowerCorrect);
-            var flowerValues = new int[] { flowerCorrect, flowerRandomize.getRandom(), flowerRandomize.getRandom() };
+            distractorRandom.randomRule.addBlock(flowerCorrect);
+            var flowerValues = new int[] { flowerCorrect, distractorRandom.getRandom(), distractorRandom.getRandom() };
 
             // Shuffled so the answer is not always on the first flower. The flowers array must not
             // hold more than these three values.
@@ -116,9 +116,9 @@ namespace Scripts.Games.cap5.Game3
 
             // With no matching clip name, Find gives null and IndexOf gives -1, so the indexing
             // below throws.
-            var find = System.Array.Find<AudioClip>(flowersClips, clip => { return clip.name == clipName; });
+            var matchingClip = System.Array.Find<AudioClip>(flowersClips, clip => { return clip.name == clipName; });
 
-            var index = System.Array.IndexOf(flowersClips, find);
+            var index = System.Array.IndexOf(flowersClips, matchingClip);
 
             return _flowerClips[index];
         }
