@@ -56,7 +56,7 @@ public class ArrowMovement : MonoBehaviour
         transform.up = direction.normalized;
 
         var rot = transform.eulerAngles;
-        // Fixed 25° tilt after aiming, likely matching the sprite's own angle.
+        // Fixed 25° tilt after aiming.
         rot.z -= 25;
         transform.eulerAngles = rot;
     }

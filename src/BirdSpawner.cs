@@ -29,23 +29,23 @@ public class BirdSpawner : MonoBehaviour {
 		{
 			if (!stop)
 			{
-				int setSide = Random.Range(0, 2);
+				int side = Random.Range(0, 2);
 
 				moveDuration = Random.Range(10.0f, 15.0f);
 
 
-				var vector = new Vector3((setSide == 0) ? -12f : 12f, Random.Range(4.0f, 15.0f));
-				Transform currentBird = Instantiate(Birds.transform, vector, Quaternion.identity);
+				var spawnPosition = new Vector3((side == 0) ? -12f : 12f, Random.Range(4.0f, 15.0f));
+				Transform currentBird = Instantiate(Birds.transform, spawnPosition, Quaternion.identity);
 				currentBird.transform.SetParent(sky);
 
-				if (setSide == 0)
+				if (side == 0)
 				{
 					// Birds entering from the left are turned 180 degrees about y so they face
 					// their direction of travel.
 					currentBird.transform.Rotate(new Vector3(0, 180, 0));
 				}
 
-				currentBird.DOMoveX((setSide == 0) ? 12f : -12f, moveDuration).SetEase(Ease.Linear);
+				currentBird.DOMoveX((side == 0) ? 12f : -12f, moveDuration).SetEase(Ease.Linear);
 
 				// Destroy uses the same duration as the move, so the bird is removed as it reaches
 				// the far side.

@@ -41,9 +41,9 @@ public class ButtonsActionController : MonoBehaviour
                 if (!IronDors [0].gameObject.activeSelf)
                     return;
 
-                foreach (Transform child in IronDors)
+                foreach (Transform door in IronDors)
                 {
-                    child.gameObject.SetActive(false);
+                    door.gameObject.SetActive(false);
                 }
                 main.sManager.Play(main.clickFXClip);
             }

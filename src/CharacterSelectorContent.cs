@@ -63,11 +63,11 @@ public class CharacterSelectorContent : MonoBehaviour
                 {
                     if (i != selectedCharacter)
                     {
-                        SpriteRenderer[] childOfButton =
+                        SpriteRenderer[] buttonRenderers =
                             buttons[i].GetComponentsInChildren<SpriteRenderer>(true);
-                        foreach (SpriteRenderer obj in childOfButton)
+                        foreach (SpriteRenderer spriteRenderer in buttonRenderers)
                         {
-                            obj.DOColor(fullTransparent, 0.5f);
+                            spriteRenderer.DOColor(fullTransparent, 0.5f);
                         }
                     }
                     else
@@ -110,15 +110,15 @@ public class CharacterSelectorContent : MonoBehaviour
             buttons[i].transform.position = ButtonsInitPositions[i];
             buttons[i].transform.localScale = Vector3.one;
 
-            SpriteRenderer[] childOfButton =
+            SpriteRenderer[] buttonRenderers =
             buttons[i].GetComponentsInChildren<SpriteRenderer>(true);
-            foreach (SpriteRenderer obj in childOfButton)
+            foreach (SpriteRenderer spriteRenderer in buttonRenderers)
             {
                 // DOColor with zero duration applies the colour at once.
                 if (!Selected.Contains(i))
-                    obj.DOColor(Color.white, 0);
+                    spriteRenderer.DOColor(Color.white, 0);
                 else
-                    obj.DOColor(new Color(0.5f, 0.5f, 0.5f, 0.5f), 0);
+                    spriteRenderer.DOColor(new Color(0.5f, 0.5f, 0.5f, 0.5f), 0);
             }
         }
     }

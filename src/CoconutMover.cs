@@ -30,12 +30,12 @@ public class CoconutMover : MonoBehaviour
             // takes 0.4 s.
             movementProgress += moveSpeed * Time.deltaTime / moveDistance;
 
-            var t = Mathf.Lerp(startPosition.x, targetPosition.x, movementProgress);
+            var newX = Mathf.Lerp(startPosition.x, targetPosition.x, movementProgress);
             var curveOffset = Mathf.Sin(movementProgress * Mathf.PI) * curveHeight;
 
             var newY = Mathf.Lerp(startPosition.y, targetPosition.y, movementProgress) + curveOffset;
 
-            transform.position = new Vector3(t, newY, startPosition.z);
+            transform.position = new Vector3(newX, newY, startPosition.z);
 
             // The last frame can overshoot progress past 1, so the object is put on the target.
             if (movementProgress >= 1f)

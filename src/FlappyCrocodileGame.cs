@@ -39,7 +39,7 @@ public class FlappyCrocodileGame : MainGameScript {
         // One randomizer built from the first sky object's children picks for all sky objects, so
         // they are assumed to share children.
         objectRandom = Randomizer.CreateRandomizer<RandomizerRules.SemiRandom>(SkyObjects[0].children);
-        croco.hitAction += hitEventType;
+        croco.hitAction += OnCrocoHit;
 
         // The indicator tween acts as the level timer: its completion calls StopGame and a win.
         barIndicator.transform.DOMoveY(point.position.y, indicatorMoveDuration).SetEase(Ease.Linear).OnComplete(StopGame);
@@ -57,21 +57,21 @@ public class FlappyCrocodileGame : MainGameScript {
         die(GOOD_GAME);
     }
 
-    void hitEventType(Transform croco, CrocoController.Type type)
+    void OnCrocoHit(Transform crocoTransform, CrocoController.Type type)
     {
 
 
         // Food gives a reward and returns early; birds and clouds both cost a life.
         if (type == CrocoController.Type.FOOD)
         {
-            foodDone(croco);
+            foodDone(crocoTransform);
             return;
         }
 
         TakeLife();
         // The effect is parented to the crocodile so it moves with it.
-        Transform effect = Instantiate((type == CrocoController.Type.CLOUD) ? bzzFx : poofFX, croco.position, Quaternion.identity).transform;
-        effect.SetParent(croco);
+        Transform effect = Instantiate((type == CrocoController.Type.CLOUD) ? bzzFx : poofFX, crocoTransform.position, Quaternion.identity).transform;
+        effect.SetParent(crocoTransform);
         sManager.Play(badFXClip);
 
     }
@@ -82,7 +82,7 @@ public class FlappyCrocodileGame : MainGameScript {
         {
             DOTween.KillAll();
             // Unsubscribing stops further hits from taking lives after the game is over.
-            croco.hitAction -= hitEventType;
+            croco.hitAction -= OnCrocoHit;
             croco.stop = true;
             bird.stop = true;
 

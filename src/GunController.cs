@@ -36,10 +36,10 @@ public class GunController : MonoBehaviour
 	/// The screen-space offset is passed as the launch direction, so only its direction counts
 	/// against vel.
 	/// </summary>
-	private void SpawnBullet(Vector3 point)
+	private void SpawnBullet(Vector3 direction)
 	{
 		ObjectSequence nbullet = Instantiate(Bullet, origin.position, Quaternion.identity);
 		nbullet.setRandomCurrentChildIndex();
-		Geom.launchObj(nbullet.gameObject, origin.position, point, vel);
+		Geom.launchObj(nbullet.gameObject, origin.position, direction, vel);
 	}
 }

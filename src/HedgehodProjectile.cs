@@ -39,8 +39,7 @@ public class HedgehodProjectile : MonoBehaviour
 		if (other.tag == "trambulina")
 		{
 			// The trampoline reverses horizontal speed and sets a fixed upward speed.
-			Vector2 velocity = new Vector2(-rb.velocity.x, jumpPower);
-			rb.velocity = velocity;
+			rb.velocity = new Vector2(-rb.velocity.x, jumpPower);
 		}
 	}
 

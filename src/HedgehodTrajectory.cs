@@ -36,11 +36,11 @@ public class HedgehodTrajectory : MonoBehaviour
 		if ((!Input.GetMouseButton(0) && !Input.GetMouseButton(1)))
 			return;
 
-		Vector3 center = Camera.main.ScreenToWorldPoint (Input.mousePosition);
+		Vector3 mousePoint = Camera.main.ScreenToWorldPoint (Input.mousePosition);
 
-		// Dot count depends on mouse height: floor(4.39*2)=8 plus center.y, so a mouse higher up
+		// Dot count depends on mouse height: floor(4.39*2)=8 plus mousePoint.y, so a mouse higher up
 		// gives more dots.
-		for(int i = 1; i < Mathf.Floor(Mathf.Abs(projectileY) * 2) + center.y; i++)
+		for(int i = 1; i < Mathf.Floor(Mathf.Abs(projectileY) * 2) + mousePoint.y; i++)
 		{
 			GameObject dot = Instantiate(trajectoryDotPrefab);
 			dot.transform.position = CalculatePosition(spaceBetweenDots * i);

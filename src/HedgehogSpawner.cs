@@ -7,7 +7,7 @@ public class HedgehogSpawner : MonoBehaviour
 {
     public float revSpeed = 50f;
 
-    private int initPosition;
+    private int startSide;
     private UnityAction Hit;
 
     public float moveDuration;
@@ -20,8 +20,8 @@ public class HedgehogSpawner : MonoBehaviour
     {
         rb = GetComponent<Rigidbody2D>();
         // Picks the left or right edge at ±11 at random.
-        initPosition = Random.Range(0, 2);
-        transform.position = new Vector3(initPosition == 0 ? -11 : 11, transform.position.y);
+        startSide = Random.Range(0, 2);
+        transform.position = new Vector3(startSide == 0 ? -11 : 11, transform.position.y);
         StartMove();
     }
 

@@ -38,23 +38,23 @@ public class NufarStage : MonoBehaviour
 
     private void PutCharacterOnStage(int lenght)
     {
-        int goodIndex = 0;
+        int bestCharacterIndex = 0;
         int maxScore = int.MinValue;
-        int charIndex = 0;
+        int bestOrderPos = 0;
         for (int i = 0; i < lenght; i++)
         {
             // Strictly greater, so on a tie the earlier entry keeps the higher rank.
             if (characters[charactersOrder[i]].score > maxScore)
             {
                 maxScore = characters[charactersOrder[i]].score;
-                goodIndex = characters[charactersOrder[i]].characterIndex;
-                charIndex = i;
+                bestCharacterIndex = characters[charactersOrder[i]].characterIndex;
+                bestOrderPos = i;
             }
         }
         // ranks[0] gets the highest score; ranks needs at least as many entries as characters.
-        ranks[rankPos].setCurrentChildIndex(goodIndex);
+        ranks[rankPos].setCurrentChildIndex(bestCharacterIndex);
         rankPos++;
 
-        charactersOrder.RemoveAt(charIndex);
+        charactersOrder.RemoveAt(bestOrderPos);
     }
 }

@@ -49,23 +49,23 @@ public class RaceEndScreen : MonoBehaviour
 
     private void PutCharacterOnStage(int lenght)
     {
-        var ci = 0;
-        var score = -1;
-        var pos = 0;
+        var bestCharacterIndex = 0;
+        var maxScore = -1;
+        var bestOrderPos = 0;
         for (int i = 0; i < lenght; i++)
         {
             // Strict > with a start of -1 means ties keep the earlier entry, and the first
             // remaining entry counts even with a score of 0.
-            if (characters[charactersOrder[i]].score > score)
+            if (characters[charactersOrder[i]].score > maxScore)
             {
-                score = characters[charactersOrder[i]].score;
-                ci = characters[charactersOrder[i]].characterIndex;
-                pos = i;
+                maxScore = characters[charactersOrder[i]].score;
+                bestCharacterIndex = characters[charactersOrder[i]].characterIndex;
+                bestOrderPos = i;
             }
         }
         
-        ranks[rankPos].setCurrentChildIndex(ci);
+        ranks[rankPos].setCurrentChildIndex(bestCharacterIndex);
         rankPos++;
-        charactersOrder.RemoveAt(pos);
+        charactersOrder.RemoveAt(bestOrderPos);
     }
 }

@@ -76,9 +76,9 @@ namespace Scripts.Games.cap5.Game3
             }
         }
 
-        public void SetFlower(int flower)
+        public void SetFlower(int groupIndex)
         {
-            groupSequence.setCurrentChildIndex(flower);
+            groupSequence.setCurrentChildIndex(groupIndex);
             // Shows the check button again but does not restore CanClick. The game does that when
             // the fade turns INVISIBLE.
             checkButton.gameObject.SetActive(true);
