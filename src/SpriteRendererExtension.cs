@@ -3,10 +3,8 @@ public static class SpriteRendererExtension
 {
     public static void SetColorWithChildren(this SpriteRenderer sRenderer, Color c)
     {
-        GameObject go = sRenderer.gameObject;
         // Passing true includes inactive children, and the renderer itself is also recolored.
-        SpriteRenderer[] sRdrs = go.GetComponentsInChildren<SpriteRenderer>(true);
-        foreach (SpriteRenderer sr in sRdrs)
+        foreach (SpriteRenderer sr in sRenderer.GetComponentsInChildren<SpriteRenderer>(true))
         {
             sr.color = c;
         }
